@@ -1,0 +1,9 @@
+namespace ZalteMex
+{
+    /// <summary>
+    /// Coin-specific subtype with no members of its own.
+    /// </summary>
+    public class CoinCurrencyPack : CurrencyPack
+    {
+    }
+}

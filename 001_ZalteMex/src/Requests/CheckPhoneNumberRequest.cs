@@ -1,0 +1,7 @@
+namespace ZalteMex.Requests
+{
+    public class CheckPhoneNumberRequest
+    {
+        public string PhoneNumber { get; set; }
+    }
+}

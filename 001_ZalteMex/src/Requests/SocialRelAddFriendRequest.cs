@@ -1,0 +1,8 @@
+namespace ZalteMex.Requests
+{
+    public class SocialRelAddFriendRequest
+    {
+        public string Id { get; set; }
+        public string FriendId { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalteMex.Requests
+{
+    public class SocialRelGetFriendsRequest
+    {
+        public string Id { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZalteMex.Requests
+{
+    public class UserDataAddTransactionRequest
+    {
+        public string UserId { get; set; }
+        public Transaction Transaction { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalteMex.Requests
+{
+    public class UserDataGetCurrenciesRequest
+    {
+        public string Id { get; set; }
+    }
+}

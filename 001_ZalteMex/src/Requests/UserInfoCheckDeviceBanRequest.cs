@@ -1,0 +1,7 @@
+namespace ZalteMex.Requests
+{
+    public class UserInfoCheckDeviceBanRequest
+    {
+        public string DeviceId { get; set; }
+    }
+}

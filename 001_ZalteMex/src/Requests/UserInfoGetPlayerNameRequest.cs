@@ -1,0 +1,7 @@
+namespace ZalteMex.Requests
+{
+    public class UserInfoGetPlayerNameRequest
+    {
+        public string Id { get; set; }
+    }
+}

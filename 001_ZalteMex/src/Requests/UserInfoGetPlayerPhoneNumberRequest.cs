@@ -1,0 +1,7 @@
+namespace ZalteMex.Requests
+{
+    public class UserInfoGetPlayerPhoneNumberRequest
+    {
+        public string Id { get; set; }
+    }
+}

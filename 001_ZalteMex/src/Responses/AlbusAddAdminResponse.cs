@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class AlbusAddAdminResponse
+    {
+        public bool Success { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class AuthCheckConnectionResponse
+    {
+        public bool IsOk { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class AuthRegisterResponse
+    {
+        public User User { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class CheckPhoneNumberResponse
+    {
+        public string UserId { get; set; }
+    }
+}

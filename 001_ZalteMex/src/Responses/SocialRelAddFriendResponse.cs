@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class SocialRelAddFriendResponse
+    {
+        public bool Succes { get; set; }
+    }
+}

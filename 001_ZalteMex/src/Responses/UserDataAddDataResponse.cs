@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserDataAddDataResponse
+    {
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserDataAddTransactionResponse
+    {
+        public bool Success { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserDataBanUserResponse
+    {
+        public bool Success { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserDataGetDataResponse
+    {
+        public string Value { get; set; }
+    }
+}

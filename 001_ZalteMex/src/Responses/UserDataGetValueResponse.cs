@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserDataGetValueResponse
+    {
+        public string Value { get; set; }
+    }
+}

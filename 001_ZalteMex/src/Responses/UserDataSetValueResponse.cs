@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserDataSetValueResponse
+    {
+        public int NewBalance { get; set; }
+    }
+}

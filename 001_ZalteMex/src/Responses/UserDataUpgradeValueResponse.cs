@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserDataUpgradeValueResponse
+    {
+        public int NewBalance { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserInfoGetPlayerNameResponse
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserInfoGetPlayerPhoneNumberResponse
+    {
+        public string PhoneNumber { get; set; }
+    }
+}

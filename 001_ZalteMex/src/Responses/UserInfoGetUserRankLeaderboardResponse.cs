@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserInfoGetUserRankLeaderboardResponse
+    {
+        public int Rank { get; set; }
+    }
+}

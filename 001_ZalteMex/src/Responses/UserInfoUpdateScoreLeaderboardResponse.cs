@@ -1,0 +1,7 @@
+namespace ZalteMex.Responses
+{
+    public class UserInfoUpdateScoreLeaderboardResponse
+    {
+        public bool Success { get; set; }
+    }
+}

@@ -1,0 +1,114 @@
+using System;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ObvoTra
+{
+    /// <summary>
+    /// Loads the gem and coin pack lists in parallel and signals once both have arrived.
+    /// </summary>
+    public class Shop : MonoBehaviour
+    {
+        private static Shop _refrence;
+        public Data<bool> IsSynced = new Data<bool>();
+        public ZalteMex.CurrencyPack[] GemPacks;
+        public ZalteMex.CurrencyPack[] CoinPacks;
+
+        public List<IConnection> Connections;
+
+        public static Shop Instance
+        {
+            get { return _refrence; }
+        }
+
+        private void Awake()
+        {
+            _refrence = this;
+        }
+
+        Action _loadEnd;
+        public void Load(Action onEnd)
+        {
+            _loadEnd = onEnd;
+
+            Connections = new List<IConnection>();
+            // The body is a one-space string serialised as JSON; both requests need token and
+            // Dementor, so this must run after login.
+            var gems = new Connection<string,ZalteMex.CurrencyPack[]>(
+                "Albus/getGemPacks", 
+                " ", 
+                OnGemPackResult,
+                true,
+                true);
+            
+            var coins = new Connection<string, ZalteMex.CurrencyPack[]>(
+                "Albus/getCoinPacks",
+                " ", 
+                OnCoinPackResult,
+                true,
+                true);
+
+            Connections.Add(gems);
+            Connections.Add(coins);
+            try
+            {
+                // Post only schedules work, so this catch sees setup errors only, not network
+                // failures.
+                foreach (var con in Connections)
+                {
+                    con.Post();
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e.Message);
+                throw;
+            }
+            
+        }
+
+        private void OnCoinPackResult(bool success, ZalteMex.CurrencyPack[] result, string message)
+        {
+            // Failures are ignored here, so _loadEnd never fires if either request fails.
+            if (success)
+            {
+                CoinPacks = result;
+                checkEnd();
+            }
+        }
+
+        private void OnGemPackResult(bool success, ZalteMex.CurrencyPack[] result, string message)
+        {
+            if (success)
+            {
+                GemPacks = result;
+                checkEnd();
+            }
+        }
+
+        /// <summary>
+        /// Finishes only when both lists are set and each has at least one pack. An empty list from
+        /// the server leaves loading pending.
+        /// </summary>
+        void checkEnd()
+        {
+            if(CoinPacks == null)
+            {
+                return;
+            }
+            if (GemPacks == null)
+            {
+                return;
+            }
+            if (CoinPacks.Length > 0 && GemPacks.Length > 0 )
+            {
+                IsSynced.Set(true);
+                // A later Load call that finishes again invokes its own callback once more, since
+                // earlier arrays stay set.
+                _loadEnd?.Invoke();
+            }
+        }
+    }
+
+}
