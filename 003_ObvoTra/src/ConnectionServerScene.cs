@@ -1,4 +1,4 @@
-using ErfanTools;
+using ObvoTra.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 

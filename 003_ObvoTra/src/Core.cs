@@ -2,7 +2,7 @@ using ObvoTra;
 using Newtonsoft.Json.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
-using TMPro;
+using ObvoTra.Extensions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -33,7 +33,7 @@ public class Core : SceneController
 
         // vSyncCount must be 0, otherwise Unity ignores targetFrameRate and follows the display
         // refresh.
-        ZalteMex.vSyncCount = 0;
+        QualitySettings.vSyncCount = 0;
         Application.targetFrameRate = 30;
 
         if (ObvoTra.Session.Instance.IsConnected)
