@@ -1,0 +1,10 @@
+/// <summary>
+/// Which of PlayerAudio's dialogue lines a counter or station asks for.
+/// </summary>
+public enum AudioDialogueType
+{
+    none,
+    order,
+    station,
+    deliver
+}
