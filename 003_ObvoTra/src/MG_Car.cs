@@ -1,6 +1,5 @@
 using UnityEngine;
 using StoryAdditive;
-using Scene;
 using UnityEngine.Serialization;
 
 public class MG_Car : AdditiveBase

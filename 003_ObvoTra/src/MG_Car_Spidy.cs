@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using StoryAdditive;
-using Scene;
 
 
 public class MG_Car_Spidy : MonoBehaviour
