@@ -141,12 +141,7 @@ namespace ObvoTra
             set
             {
                 PlayerPrefs.SetString("obvotra-id", value);
-
-                // The Saving copy is written only when value is empty.
-                if (string.IsNullOrEmpty(value))
-                {
-                    Saving.SetString("id", value);
-                }
+                Saving.SetString("id", value);
             }
         }
         public string Key
@@ -168,10 +163,7 @@ namespace ObvoTra
             set
             {
                 PlayerPrefs.SetString("obvotra-key", value);
-                if (string.IsNullOrEmpty(value))
-                {
-                    Saving.SetString("key", value);
-                }
+                Saving.SetString("key", value);
             }
         }
 
