@@ -267,7 +267,7 @@ public class CoinSystem : MonoBehaviour
     {
         int a = Gem;
         Gem += value;
-        EventCollector.Instance.AddCurrency(CurrencyDB.CurrencyType.Gem, EventCollector.ResourceItem.Reward, value, "none");
+        EventCollector.Instance.AddCurrency(CurrencyDB.CurrencyType.Diamond, EventCollector.ResourceItem.Reward, value, "none");
 
         if (CurrentState == VisibilityState.IsShowen)
         {

@@ -1,4 +1,3 @@
-using SoldatroGames;
 using UnityEngine;
 
 public class Menu : SceneController
@@ -203,7 +202,7 @@ public class Menu : SceneController
 
     public void OnTaxi3Click()
     {
-        if (InAppPurchases.Instance.Store == InAppPurchases.StoreType.Google)
+        if (InAppPurchases.Instance.Store == InAppPurchases.Stores.CafeBazaar)
         {
             Application.OpenURL(_taxi3_link_cafe);
         }
@@ -214,7 +213,7 @@ public class Menu : SceneController
     }
     public void OnManDozdNistamClick()
     {
-        if (InAppPurchases.Instance.Store == InAppPurchases.StoreType.Google)
+        if (InAppPurchases.Instance.Store == InAppPurchases.Stores.CafeBazaar)
         {
             Application.OpenURL(_manDozdNistam_link_cafe);
         }

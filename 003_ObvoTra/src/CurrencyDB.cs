@@ -1,0 +1,11 @@
+/// <summary>
+/// The currencies that EventCollector reports.
+/// </summary>
+public static class CurrencyDB
+{
+    public enum CurrencyType
+    {
+        Coin,
+        Diamond
+    }
+}

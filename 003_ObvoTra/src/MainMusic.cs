@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's music and its click sound.
+/// </summary>
+public class MainMusic : MonoBehaviour
+{
+    static MainMusic _refrence;
+    public static MainMusic Instance { get { return _refrence; } }
+
+    public AudioSource ClickSource;
+
+    private void Awake()
+    {
+        _refrence = this;
+    }
+
+    public void Click()
+    {
+        ClickSource.Play();
+    }
+}
