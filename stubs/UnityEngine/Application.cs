@@ -1,0 +1,305 @@
+// Stand-in for the Unity engine: Application, PlayerPrefs (a JSON file under persistentDataPath),
+// SystemInfo, Debug (prints to the console), Screen, QualitySettings, Input, Camera and JsonUtility.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { WindowsEditor = 7, WindowsPlayer = 2, OSXPlayer = 1, LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum SystemLanguage { English = 10, Persian = 41, Arabic = 1, Unknown = 43 }
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public static class Application
+    {
+        /// <summary>The environment variable PERSISTENT_DATA_PATH if set, else a folder under the temp dir.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                var p = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(p)) p = Path.Combine(Path.GetTempPath(), "ObvoTra");
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static string temporaryCachePath => Path.GetTempPath();
+        public static string version => EngineHost.Version;
+        public static string identifier => EngineHost.Identifier;
+        public static string productName => "ObvoTra";
+        public static string companyName => "";
+        public static bool isPlaying => !EngineHost.quitRequested;
+        public static bool isEditor => false;
+        public static bool isMobilePlatform => false;
+        public static RuntimePlatform platform => RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer : RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+        public static NetworkReachability internetReachability => EngineHost.Reachability;
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+        /// <summary>Ends the run: the player stops after this frame and Execute answers false.</summary>
+        public static void Quit() => EngineHost.quitRequested = true;
+        public static void Quit(int exitCode) => Quit();
+    }
+
+    public static class QualitySettings
+    {
+        public static int vSyncCount { get; set; } = 1;
+    }
+
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
+        public static float dpi => 160;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+
+    public static class SystemInfo
+    {
+        /// <summary>Stable for the persistent data folder: kept in a file there.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                var f = Path.Combine(Application.persistentDataPath, "deviceUniqueIdentifier");
+                if (File.Exists(f)) return File.ReadAllText(f).Trim();
+                var id = Guid.NewGuid().ToString("N");
+                File.WriteAllText(f, id);
+                return id;
+            }
+        }
+        public static string deviceModel => "PC";
+        public static string deviceName => Environment.MachineName;
+        public static string operatingSystem => RuntimeInformation.OSDescription;
+        public static int systemMemorySize => 4096;
+    }
+
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> values;
+        static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+        static Dictionary<string, object> Values => values ??= Load();
+
+        internal static void Reload() => values = Load();
+
+        static Dictionary<string, object> Load()
+        {
+            var d = new Dictionary<string, object>();
+            if (!File.Exists(FilePath)) return d;
+            var root = JsonNode.Parse(File.ReadAllText(FilePath)).AsObject();
+            foreach (var p in root["int"]?.AsObject() ?? new JsonObject()) d[p.Key] = p.Value.GetValue<int>();
+            foreach (var p in root["float"]?.AsObject() ?? new JsonObject()) d[p.Key] = p.Value.GetValue<float>();
+            foreach (var p in root["string"]?.AsObject() ?? new JsonObject()) d[p.Key] = p.Value.GetValue<string>();
+            return d;
+        }
+
+        /// <summary>Writes the prefs file (each change is written at once, as Unity writes them when the app quits).</summary>
+        public static void Save()
+        {
+            var root = new JsonObject { ["int"] = new JsonObject(), ["float"] = new JsonObject(), ["string"] = new JsonObject() };
+            foreach (var kv in Values)
+                root[kv.Value is int ? "int" : kv.Value is float ? "float" : "string"][kv.Key] = JsonValue.Create(kv.Value);
+            File.WriteAllText(FilePath, root.ToJsonString());
+        }
+
+        static void Set(string key, object v) { Values[key] = v; Save(); }
+        static T Get<T>(string key, T def) => Values.TryGetValue(key, out var v) && v is T t ? t : def;
+
+        public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
+        public static void SetFloat(string key, float value) => Set(key, value);
+        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
+        public static void SetString(string key, string value) => Set(key, value ?? "");
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+        public static void DeleteAll() { Values.Clear(); Save(); }
+    }
+
+    public static class Debug
+    {
+        static readonly object gate = new object();
+        public static bool isDebugBuild => true;
+        static void Write(string prefix, object message)
+        {
+            lock (gate) EngineHost.Out.WriteLine(prefix + (message is null ? "Null" : message.ToString()));
+        }
+        public static void Log(object message) => Write("", message);
+        public static void Log(object message, Object context) => Write("", message);
+        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
+        public static void LogWarning(object message) => Write("Warning: ", message);
+        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
+        public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
+        public static void LogError(object message) => Write("Error: ", message);
+        public static void LogError(object message, Object context) => Write("Error: ", message);
+        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
+        public static void LogException(Exception exception) =>
+            Write("Exception: ", exception.GetType().FullName + ": " + exception.Message + Environment.NewLine +
+                string.Join(Environment.NewLine, (exception.StackTrace ?? "").Split('\n').Take(4).Select(l => l.TrimEnd())));
+        public static void LogException(Exception exception, Object context) => LogException(exception);
+        public static void Assert(bool condition, object message = null) { if (!condition) Write("Assertion failed: ", message ?? ""); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
+        public static void Break() { }
+    }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
+        Mouse0 = 323, Mouse1, Mouse2
+    }
+
+    public static class Input
+    {
+        static readonly Dictionary<KeyCode, double> held = new Dictionary<KeyCode, double>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+
+        /// <summary>The key goes down before the next frame and is held that many seconds of unscaled time (0: one frame).</summary>
+        internal static void Press(KeyCode key, float seconds)
+        {
+            if (!held.ContainsKey(key)) down.Add(key);
+            held[key] = Time.unscaledTime + seconds;
+        }
+        internal static void EndFrame()
+        {
+            down.Clear(); up.Clear();
+            foreach (var k in held.Where(k => k.Value <= Time.unscaledTime + 1e-5).Select(k => k.Key).ToList()) { held.Remove(k); up.Add(k); }
+        }
+        internal static void Clear() { held.Clear(); down.Clear(); up.Clear(); }
+
+        public static bool GetKey(KeyCode key) => held.ContainsKey(key);
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
+        public static bool anyKey => held.Count > 0;
+        public static bool anyKeyDown => down.Count > 0;
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+        public static Vector3 mousePosition { get; set; }
+        public static int touchCount => 0;
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    /// <summary>An orthographic camera looking down +z; the view is orthographicSize high (half) and Screen's aspect wide.</summary>
+    public sealed class Camera : Behaviour
+    {
+        [SerializeField] float m_OrthographicSize = 5;
+        [SerializeField] bool m_Orthographic = true;
+        public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
+        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
+        public float fieldOfView { get; set; } = 60;
+        public Color backgroundColor { get; set; }
+        public CameraClearFlags clearFlags { get; set; }
+        public float depth { get; set; }
+        public float aspect => Screen.width / (float)Screen.height;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+
+        public static Camera main => EngineHost.LiveObjects().Where(g => g.activeInHierarchy && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            var local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            float h = m_OrthographicSize, w = h * aspect;
+            return new Vector3((local.x / w + 1) * 0.5f * Screen.width, (local.y / h + 1) * 0.5f * Screen.height, local.z);
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 s)
+        {
+            float h = m_OrthographicSize, w = h * aspect;
+            var local = new Vector3((s.x / Screen.width * 2 - 1) * w, (s.y / Screen.height * 2 - 1) * h, s.z);
+            return transform.position + transform.rotation * local;
+        }
+        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
+        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
+    }
+
+    /// <summary>Unity's JSON: the public and [SerializeField] fields (not properties) of the object.</summary>
+    public static class JsonUtility
+    {
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint) =>
+            obj == null ? "" : Write(obj, obj.GetType()).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint });
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type)
+        {
+            if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
+            var o = Activator.CreateInstance(type, true);
+            Fill(o, JsonNode.Parse(json) as JsonObject);
+            return o;
+        }
+        public static void FromJsonOverwrite(string json, object objectToOverwrite) => Fill(objectToOverwrite, JsonNode.Parse(json) as JsonObject);
+
+        static IEnumerable<FieldInfo> Fields(Type t) => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .Where(f => !f.IsInitOnly && (f.Attributes & System.Reflection.FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !typeof(Delegate).IsAssignableFrom(f.FieldType));
+
+        static JsonNode Write(object v, Type t)
+        {
+            if (v == null) return t == typeof(string) ? JsonValue.Create("") : null;
+            if (v is string s) return JsonValue.Create(s);
+            if (t.IsEnum) return JsonValue.Create(Convert.ToInt64(v));
+            if (v is bool b) return JsonValue.Create(b);
+            if (t.IsPrimitive) return JsonValue.Create(Convert.ToDouble(v, CultureInfo.InvariantCulture) is double d && d == Math.Floor(d) && !(v is float || v is double) ? (JsonNode)JsonValue.Create(Convert.ToInt64(v)) : JsonValue.Create(Convert.ToDouble(v)));
+            if (v is Object uo) return new JsonObject { ["instanceID"] = uo.GetInstanceID() };
+            if (v is IList list)
+            {
+                var a = new JsonArray();
+                var et = t.IsArray ? t.GetElementType() : t.GetGenericArguments().FirstOrDefault() ?? typeof(object);
+                foreach (var x in list) a.Add(Write(x, et));
+                return a;
+            }
+            var o = new JsonObject();
+            foreach (var f in Fields(t)) o[f.Name] = Write(f.GetValue(v), f.FieldType);
+            return o;
+        }
+
+        static void Fill(object target, JsonObject json)
+        {
+            if (json == null) return;
+            foreach (var f in Fields(target.GetType()))
+                if (json.TryGetPropertyValue(f.Name, out var n) && n != null) f.SetValue(target, Read(n, f.FieldType));
+        }
+
+        static object Read(JsonNode n, Type t)
+        {
+            if (t == typeof(string)) return n is JsonValue ? n.ToString() : n.ToJsonString();
+            if (t.IsEnum) return Enum.ToObject(t, n.GetValue<long>());
+            if (t == typeof(bool)) return n.GetValue<bool>();
+            if (t.IsPrimitive) return Convert.ChangeType(n.GetValue<double>(), t, CultureInfo.InvariantCulture);
+            if (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))
+            {
+                var et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                var items = n.AsArray().Select(x => Read(x, et)).ToList();
+                if (t.IsArray) { var a = Array.CreateInstance(et, items.Count); for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i); return a; }
+                var l = (IList)Activator.CreateInstance(t);
+                foreach (var x in items) l.Add(x);
+                return l;
+            }
+            if (typeof(Object).IsAssignableFrom(t)) return null;
+            var o = Activator.CreateInstance(t, true);
+            Fill(o, n as JsonObject);
+            return o;
+        }
+    }
+}

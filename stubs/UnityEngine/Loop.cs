@@ -1,0 +1,594 @@
+// Stand-in for the Unity engine: the object registry, life-cycle messages, scenes, the frame
+// (Update, coroutines, Invoke timers, LateUpdate, end-of-frame destroys), Time and the
+// SynchronizationContext of the main thread.
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static partial class EngineHost
+    {
+        static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<InvokeTimer> invokes = new List<InvokeTimer>();
+        static readonly List<Object> pendingDestroy = new List<Object>();
+        static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
+        static readonly List<SceneData> loadedScenes = new List<SceneData>();
+        static readonly List<AsyncOperation> sceneOps = new List<AsyncOperation>();
+        static readonly SceneData ddolScene = new SceneData { name = "DontDestroyOnLoad", handle = -1, loaded = true };
+        static SceneData activeScene, buildScene;
+        static int suspended, nextOrder, nextHandle;
+        static double time, unscaledTime;
+        internal static readonly EngineContext context = new EngineContext();
+
+        internal sealed class InvokeTimer { public MonoBehaviour owner; public string method; public double at; public float repeat; }
+        internal sealed class SceneData { public string name; public int handle; public bool loaded; }
+
+        // ---- registry ----
+        internal static void Register(GameObject g)
+        {
+            g.order = nextOrder++;
+            g._scene = new Scene(SceneForNew());
+            objects.Add(g);
+        }
+
+        internal static SceneData SceneForNew() => buildScene ?? activeScene ?? NewUntitled();
+        static SceneData NewUntitled()
+        {
+            activeScene = new SceneData { name = "", handle = ++nextHandle, loaded = true };
+            loadedScenes.Add(activeScene);
+            return activeScene;
+        }
+
+        /// <summary>Every live GameObject in hierarchy order: loaded scenes, then DontDestroyOnLoad, then prefabs.</summary>
+        public static IEnumerable<GameObject> LiveObjects()
+        {
+            var order = loadedScenes.Where(s => s != ddolScene).Append(ddolScene).ToList();
+            var roots = objects.Where(g => !g.destroyed && g._transform._parent == null).ToList();
+            foreach (var s in order)
+                foreach (var r in roots.Where(r => !r.isPrefab && r._scene.data == s))
+                    foreach (var g in Tree(r, true)) yield return g;
+            foreach (var r in roots.Where(r => r.isPrefab))
+                foreach (var g in Tree(r, true)) yield return g;
+        }
+
+        internal static IEnumerable<GameObject> Tree(GameObject g, bool includeInactive)
+        {
+            if (g.destroyed || (!includeInactive && !g.activeInHierarchy)) yield break;
+            yield return g;
+            foreach (var c in g._transform.children.ToList())
+                foreach (var d in Tree(c.gameObject, includeInactive)) yield return d;
+        }
+
+        internal static void MakeRect(GameObject g)
+        {
+            if (g._transform is RectTransform) return;
+            var old = g._transform;
+            var rt = new RectTransform { _gameObject = g, name = g.name, m_LocalPosition = old.m_LocalPosition, m_LocalRotation = old.m_LocalRotation, m_LocalScale = old.m_LocalScale, _parent = old._parent };
+            rt.children.AddRange(old.children);
+            foreach (var c in old.children) c._parent = rt;
+            if (old._parent != null) old._parent.children[old._parent.children.IndexOf(old)] = rt;
+            g.components[g.components.IndexOf(old)] = rt;
+            g._transform = rt;
+        }
+
+        internal static void Added(Component c)
+        {
+            if (c is MonoBehaviour m) behaviours.Add(m);
+            RefreshComponent(c);
+        }
+
+        // ---- life cycle ----
+        internal static void Refresh(GameObject g)
+        {
+            if (suspended > 0) return;
+            foreach (var o in Tree(g, true).ToList())
+                foreach (var c in o.components.ToList()) RefreshComponent(c);
+        }
+
+        static void RefreshComponent(Component c)
+        {
+            if (suspended > 0 || c.destroyed || !(c is Behaviour b)) return;
+            var go = c.gameObject;
+            bool active = go.activeInHierarchy;
+            if (active && !b.awoken)
+            {
+                b.awoken = true;
+                Guard(b.EngineAwake);
+                Message(b, "Awake", null);
+            }
+            bool run = go.activeInHierarchy && b.m_Enabled && b.awoken && !b.destroyed;
+            if (run != b.running)
+            {
+                b.running = run;
+                if (run) { Guard(b.EngineEnable); Message(b, "OnEnable", null); }
+                else { Message(b, "OnDisable", null); Guard(b.EngineDisable); }
+            }
+            if (!go.activeInHierarchy && b is MonoBehaviour m) StopCoroutines(m);
+        }
+
+        static void Guard(Action a)
+        {
+            try { a(); } catch (Exception e) { Debug.LogException(e); }
+        }
+
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        internal static MethodInfo Method(Type t, string name, out bool found)
+        {
+            if (!methods.TryGetValue((t, name), out var mi))
+            {
+                for (var x = t; x != null && mi == null; x = x.BaseType)
+                    mi = x.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(m => m.Name == name && m.GetParameters().Length <= 1).OrderBy(m => m.GetParameters().Length).FirstOrDefault();
+                methods[(t, name)] = mi;
+            }
+            found = mi != null;
+            return mi;
+        }
+
+        /// <summary>Calls a message method (Awake, Update, OnTriggerEnter2D...) by name, as Unity does; exceptions are logged.</summary>
+        internal static void Message(Object target, string name, object arg)
+        {
+            var mi = Method(target.GetType(), name, out bool found);
+            if (!found) return;
+            try
+            {
+                var r = mi.Invoke(target, mi.GetParameters().Length == 0 ? null : new[] { arg });
+                if (r is IEnumerator e && target is MonoBehaviour mb) StartCoroutine(mb, e);
+            }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+
+        internal static void Destroy(Object obj, float t)
+        {
+            if (ReferenceEquals(obj, null) || obj.destroyed) return;
+            obj.destroyAt = (float)(time + t);
+            if (!pendingDestroy.Contains(obj)) pendingDestroy.Add(obj);
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (ReferenceEquals(obj, null) || obj.destroyed) return;
+            pendingDestroy.Remove(obj);
+            if (obj is GameObject g)
+            {
+                var tree = Tree(g, true).ToList();
+                foreach (var o in tree)
+                    foreach (var b in o.components.OfType<Behaviour>().Where(b => b.running).ToList())
+                    { b.running = false; Message(b, "OnDisable", null); Guard(b.EngineDisable); }
+                foreach (var o in tree)
+                    foreach (var c in o.components.ToList()) Finish(c);
+                foreach (var o in tree) { o.destroyed = true; objects.Remove(o); }
+                g._transform._parent?.children.Remove(g._transform);
+            }
+            else if (obj is Component c)
+            {
+                if (c is Transform) { DestroyNow(c.gameObject); return; }
+                if (c is Behaviour b && b.running) { b.running = false; Message(b, "OnDisable", null); Guard(b.EngineDisable); }
+                Finish(c);
+                c.gameObject.components.Remove(c);
+            }
+            else
+            {
+                if (obj is ScriptableObject) { Message(obj, "OnDisable", null); Message(obj, "OnDestroy", null); }
+                obj.destroyed = true;
+            }
+        }
+
+        static void Finish(Component c)
+        {
+            if (c is Behaviour b && b.awoken) { Message(b, "OnDestroy", null); Guard(b.EngineDestroy); }
+            c.destroyed = true;
+            if (c is MonoBehaviour m) { behaviours.Remove(m); StopCoroutines(m); invokes.RemoveAll(i => i.owner == m); }
+        }
+
+        internal static void DontDestroy(Object target)
+        {
+            var g = target as GameObject ?? (target as Component)?.gameObject;
+            if (g == null) return;
+            if (g._transform._parent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+            g._scene = new Scene(ddolScene);
+        }
+
+        // ---- Instantiate ----
+        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        {
+            if (ReferenceEquals(original, null) || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
+            var src = original as GameObject ?? (original as Component)?.gameObject;
+            if (src == null)
+            {
+                var copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+            var map = new Dictionary<Object, Object>();
+            GameObject clone;
+            suspended++;
+            try
+            {
+                clone = CloneTree(src, map);
+                foreach (var pair in map.ToList()) if (pair.Key is Component sc) CopyFields(sc, (Component)pair.Value, map);
+                clone.name = src.name + "(Clone)";
+                clone._scene = new Scene(SceneForNew());
+                var t = clone._transform;
+                if (parent != null) { t._parent = parent; parent.children.Add(t); }
+                if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
+                else if (parent != null && worldStays) { t.position = src._transform.position; t.rotation = src._transform.rotation; }
+            }
+            finally { suspended--; }
+            Refresh(clone);
+            return original is Component oc ? map[oc] : clone;
+        }
+
+        static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
+        {
+            var g = src._transform is RectTransform ? new GameObject(src.name, typeof(RectTransform)) : new GameObject(src.name);
+            g._activeSelf = src._activeSelf; g.tag = src.tag; g.layer = src.layer;
+            map[src] = g;
+            foreach (var c in src.components)
+                map[c] = c is Transform ? g._transform : g.AddComponent(c.GetType());
+            foreach (var child in src._transform.children)
+            {
+                var cc = CloneTree(child.gameObject, map);
+                cc._transform._parent = g._transform;
+                g._transform.children.Add(cc._transform);
+            }
+            return g;
+        }
+
+        static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
+        {
+            for (var t = src.GetType(); t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (Serialized(f)) f.SetValue(dst, CopyValue(f.GetValue(src), map));
+        }
+
+        internal static bool Serialized(FieldInfo f) =>
+            !f.IsInitOnly && (f.Attributes & System.Reflection.FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && SerializableType(f.FieldType);
+
+        static bool SerializableType(Type t)
+        {
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || typeof(Events.UnityEventBase).IsAssignableFrom(t)) return true;
+            if (t.IsArray) return SerializableType(t.GetElementType());
+            if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && SerializableType(t.GetGenericArguments()[0]);
+            if (t.IsValueType) return true;
+            return t.IsClass && !t.IsAbstract && (t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Delegate).IsAssignableFrom(t);
+        }
+
+        static object CopyValue(object v, Dictionary<Object, Object> map)
+        {
+            switch (v)
+            {
+                case null: return null;
+                case Object o: return map.TryGetValue(o, out var m) ? m : o;
+                case string _: return v;
+                case Events.UnityEventBase e: return e.CloneFor(map);
+                case Array a:
+                    var na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                    for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map), i);
+                    return na;
+                case IList l when v.GetType().IsGenericType:
+                    var nl = (IList)Activator.CreateInstance(v.GetType());
+                    foreach (var x in l) nl.Add(CopyValue(x, map));
+                    return nl;
+            }
+            var type = v.GetType();
+            if (type.IsValueType) return v;
+            var copy = Activator.CreateInstance(type, true);
+            CopyFields(v, copy, map);
+            return copy;
+        }
+
+        internal static Object Remap(Object o, Dictionary<Object, Object> map) => o != null && map.TryGetValue(o, out var m) ? m : o;
+
+        // ---- scenes ----
+        internal static Scene ActiveScene => new Scene(activeScene ?? NewUntitled());
+
+        internal static AsyncOperation QueueScene(string name, LoadSceneMode mode, bool unload)
+        {
+            if (!unload && !sceneBuilders.ContainsKey(name))
+            {
+                Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                return null;
+            }
+            var op = new AsyncOperation { sceneName = name, mode = mode, unload = unload };
+            sceneOps.Add(op);
+            return op;
+        }
+
+        static void ProcessSceneOps()
+        {
+            while (sceneOps.Count > 0)
+            {
+                var op = sceneOps[0];
+                if (!op.allowSceneActivation) { op.progress = 0.9f; return; }
+                sceneOps.RemoveAt(0);
+                if (op.unload) UnloadNow(op.sceneName);
+                else LoadNow(op.sceneName, op.mode);
+                op.Complete();
+            }
+        }
+
+        static void LoadNow(string name, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+                foreach (var s in loadedScenes.Where(s => s != ddolScene).ToList()) UnloadNow(s.name);
+            var sd = new SceneData { name = name, handle = ++nextHandle, loaded = true };
+            loadedScenes.Add(sd);
+            if (mode == LoadSceneMode.Single || activeScene == null) { activeScene = sd; time0 = time; }
+            suspended++;
+            buildScene = sd;
+            try { sceneBuilders[name](); }
+            finally { suspended--; buildScene = null; }
+            foreach (var r in objects.Where(g => !g.destroyed && !g.isPrefab && g._transform._parent == null && g._scene.data == sd).ToList()) Refresh(r);
+            SceneManager.RaiseLoaded(new Scene(sd), mode);
+        }
+
+        static void UnloadNow(string name)
+        {
+            var sd = loadedScenes.FirstOrDefault(s => s.name == name && s != ddolScene);
+            if (sd == null) return;
+            foreach (var r in objects.Where(g => !g.destroyed && !g.isPrefab && g._transform._parent == null && g._scene.data == sd).ToList()) DestroyNow(r);
+            sd.loaded = false;
+            loadedScenes.Remove(sd);
+            if (activeScene == sd) activeScene = loadedScenes.FirstOrDefault(s => s != ddolScene);
+            SceneManager.RaiseUnloaded(new Scene(sd));
+        }
+
+        internal static void SetActive(SceneData sd) { if (sd != null && sd.loaded) activeScene = sd; }
+        internal static SceneData FindScene(string name) => loadedScenes.FirstOrDefault(s => s.name == name);
+        internal static int SceneCount => loadedScenes.Count(s => s != ddolScene);
+        internal static IEnumerable<GameObject> Roots(SceneData sd) => objects.Where(g => !g.destroyed && !g.isPrefab && g._transform._parent == null && g._scene.data == sd);
+
+        // ---- coroutines & timers ----
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            if (!owner.gameObject.activeInHierarchy)
+            {
+                Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.gameObject.name}' is inactive!");
+                return null;
+            }
+            var co = new Coroutine { owner = owner };
+            co.stack.Push(routine);
+            coroutines.Add(co);
+            Advance(co);
+            return co;
+        }
+
+        static void Advance(Coroutine co)
+        {
+            while (!co.done)
+            {
+                if (co.stack.Count == 0) { co.done = true; break; }
+                var top = co.stack.Peek();
+                bool moved;
+                try { moved = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); co.done = true; break; }
+                if (!moved) { co.stack.Pop(); continue; }
+                var y = top.Current;
+                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
+                co.waitFor = y;
+                if (y is WaitForSeconds w) co.waitUntil = (float)(time + w.seconds);
+                else if (y is WaitForSecondsRealtime wr) co.waitUntil = (float)(unscaledTime + wr.waitTime);
+                break;
+            }
+            if (co.done) coroutines.Remove(co);
+        }
+
+        static bool Ready(Coroutine co, bool endOfFrame)
+        {
+            if (co.waitFor is WaitForEndOfFrame) return endOfFrame;
+            if (endOfFrame) return false;
+            switch (co.waitFor)
+            {
+                case WaitForSeconds _: return time >= co.waitUntil - 1e-5;
+                case WaitForSecondsRealtime _: return unscaledTime >= co.waitUntil - 1e-5;
+                case Coroutine c: return c.done;
+                case AsyncOperation op: return op.isDone;
+                case CustomYieldInstruction cy: return !cy.keepWaiting;
+                default: return true;
+            }
+        }
+
+        static void RunCoroutines(bool endOfFrame)
+        {
+            foreach (var co in coroutines.ToList())
+                if (!co.done && Ready(co, endOfFrame)) Advance(co);
+        }
+
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co, IEnumerator routine)
+        {
+            foreach (var c in coroutines.Where(c => c.owner == owner && (c == co || (routine != null && c.stack.Contains(routine)))).ToList())
+            { c.done = true; coroutines.Remove(c); }
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            foreach (var c in coroutines.Where(c => c.owner == owner).ToList()) { c.done = true; coroutines.Remove(c); }
+        }
+
+        internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat)
+        {
+            if (Method(owner.GetType(), method, out _) == null) { Debug.LogError($"Trying to Invoke method: {owner.GetType().Name}.{method} couldn't be called."); return; }
+            invokes.Add(new InvokeTimer { owner = owner, method = method, at = time + delay, repeat = repeat });
+        }
+        internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
+        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == owner && (method == null || i.method == method));
+
+        static void RunInvokes()
+        {
+            foreach (var i in invokes.Where(i => i.at <= time + 1e-5).ToList())
+            {
+                if (!invokes.Contains(i)) continue;
+                if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
+                if (!i.owner.destroyed) Message(i.owner, i.method, null);
+            }
+        }
+
+        // ---- the frame ----
+        static double time0;
+        internal static float Time_time => (float)time;
+        internal static float Time_unscaled => (float)unscaledTime;
+        internal static float Time_sinceLevelLoad => (float)(time - time0);
+
+        static void Frame(float dt)
+        {
+            context.Pump();
+            CompleteRequests();
+            ProcessSceneOps();
+            Time.unscaledDeltaTime = dt;
+            Time.deltaTime = dt * Time.timeScale;
+            unscaledTime += dt;
+            time += Time.deltaTime;
+            Time.frameCount++;
+            Physics2D.Simulate();
+            foreach (var m in behaviours.ToList())
+                if (m.running && !m.started) { m.started = true; Message(m, "Start", null); }
+            foreach (var m in behaviours.ToList())
+                if (m.running && m.started) Message(m, "Update", null);
+            context.Pump();
+            RunCoroutines(false);
+            RunInvokes();
+            RunTimers();
+            foreach (var m in behaviours.ToList())
+                if (m.running && m.started) Message(m, "LateUpdate", null);
+            Renderer.CheckVisibility();
+            RunCoroutines(true);
+            foreach (var o in pendingDestroy.Where(o => o.destroyAt <= time + 1e-5).ToList()) DestroyNow(o);
+            Input.EndFrame();
+        }
+    }
+
+    public static class Time
+    {
+        public static float timeScale { get; set; } = 1;
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float smoothDeltaTime => deltaTime;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float time => EngineHost.Time_time;
+        public static float unscaledTime => EngineHost.Time_unscaled;
+        public static float realtimeSinceStartup => EngineHost.Time_unscaled;
+        public static float timeSinceLevelLoad => EngineHost.Time_sinceLevelLoad;
+        public static int frameCount { get; internal set; }
+    }
+
+    public class YieldInstruction { }
+    public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public override bool keepWaiting => false;
+    }
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => !predicate();
+    }
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting => predicate();
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        internal string sceneName; internal LoadSceneMode mode; internal bool unload;
+        public bool isDone { get; internal set; }
+        public float progress { get; internal set; }
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed;
+        internal void Complete()
+        {
+            progress = 1; isDone = true;
+            try { completed?.Invoke(this); } catch (Exception e) { Debug.LogException(e); }
+        }
+    }
+
+    /// <summary>The main thread's SynchronizationContext: posted continuations run in the frame loop.</summary>
+    internal sealed class EngineContext : SynchronizationContext
+    {
+        readonly ConcurrentQueue<(SendOrPostCallback, object)> queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
+        internal int mainThread;
+        public override void Post(SendOrPostCallback d, object state) => queue.Enqueue((d, state));
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            if (Thread.CurrentThread.ManagedThreadId == mainThread) { d(state); return; }
+            using var done = new ManualResetEventSlim();
+            Post(s => { try { d(s); } finally { done.Set(); } }, state);
+            done.Wait();
+        }
+        public override SynchronizationContext CreateCopy() => this;
+        internal void Pump()
+        {
+            for (int n = queue.Count; n > 0 && queue.TryDequeue(out var item); n--)
+            {
+                try { item.Item1(item.Item2); } catch (Exception e) { Debug.LogException(e); }
+            }
+        }
+        internal void Clear() { while (queue.TryDequeue(out _)) { } }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single, Additive }
+
+    public struct Scene
+    {
+        internal readonly EngineHost.SceneData data;
+        internal Scene(EngineHost.SceneData data) { this.data = data; }
+        public string name => data?.name;
+        public int handle => data?.handle ?? 0;
+        public bool isLoaded => data != null && data.loaded;
+        public int buildIndex => -1;
+        public bool IsValid() => data != null;
+        public GameObject[] GetRootGameObjects() => EngineHost.Roots(data).ToArray();
+        public static bool operator ==(Scene a, Scene b) => a.data == b.data;
+        public static bool operator !=(Scene a, Scene b) => a.data != b.data;
+        public override bool Equals(object o) => o is Scene s && s.data == data;
+        public override int GetHashCode() => handle;
+    }
+
+    public static class SceneManager
+    {
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene> sceneUnloaded;
+        internal static void RaiseLoaded(Scene s, LoadSceneMode m) { try { sceneLoaded?.Invoke(s, m); } catch (Exception e) { Debug.LogException(e); } }
+        internal static void RaiseUnloaded(Scene s) { try { sceneUnloaded?.Invoke(s); } catch (Exception e) { Debug.LogException(e); } }
+        internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; }
+
+        public static int sceneCount => EngineHost.SceneCount;
+        public static Scene GetActiveScene() => EngineHost.ActiveScene;
+        public static bool SetActiveScene(Scene scene) { EngineHost.SetActive(scene.data); return scene.isLoaded; }
+        public static Scene GetSceneByName(string name) => new Scene(EngineHost.FindScene(name));
+        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineHost.QueueScene(sceneName, mode, false);
+        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => EngineHost.QueueScene(sceneName, mode, false);
+        public static AsyncOperation UnloadSceneAsync(string sceneName) => EngineHost.QueueScene(sceneName, LoadSceneMode.Single, true);
+        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.name);
+    }
+}

@@ -1,0 +1,258 @@
+// Stand-in for the Unity engine: 2D physics triggers (box colliders), renderers and sprites,
+// the Animator (parameters and host-attached animation events) and audio (clips that last their length).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Texture : Object { public int width { get; set; } public int height { get; set; } }
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public void Apply() { }
+    }
+
+    public class TextAsset : Object
+    {
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
+        public override string ToString() => text;
+    }
+
+    public class Sprite : Object
+    {
+        public Rect rect { get; internal set; }
+        public Texture2D texture { get; internal set; }
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0));
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) => new Sprite { texture = texture, rect = rect, name = "" };
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        [SerializeField] int m_SortingOrder;
+        internal bool visible = true;
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
+        public string sortingLayerName { get; set; } = "Default";
+        public Material material { get; set; } = new Material();
+        public bool isVisible => visible;
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+
+        // OnBecameVisible / OnBecameInvisible: a renderer is visible while its bounds meet the main camera's view.
+        internal static void CheckVisibility()
+        {
+            var cam = Camera.main;
+            if (cam == null) return;
+            float h = cam.orthographicSize, w = h * cam.aspect;
+            var view = new Rect(cam.transform.position.x - w, cam.transform.position.y - h, 2 * w, 2 * h);
+            foreach (var g in EngineHost.LiveObjects().Where(g => g.activeInHierarchy).ToList())
+                foreach (var r in g.components.OfType<Renderer>().ToList())
+                {
+                    var b = r.bounds;
+                    bool now = r.m_Enabled && view.Overlaps(new Rect(b.min.x, b.min.y, Math.Max(b.size.x, 1e-4f), Math.Max(b.size.y, 1e-4f)));
+                    if (now == r.visible) continue;
+                    r.visible = now;
+                    foreach (var m in g.components.OfType<MonoBehaviour>().ToList()) EngineHost.Message(m, now ? "OnBecameVisible" : "OnBecameInvisible", null);
+                }
+        }
+        internal static void Clear() { }
+    }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        [SerializeField] Sprite m_Sprite;
+        [SerializeField] Color m_Color = Color.white;
+        [SerializeField] bool m_FlipX, m_FlipY;
+        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
+        public Color color { get => m_Color; set => m_Color = value; }
+        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
+        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
+        public Vector2 size { get; set; } = Vector2.one;
+        public override Bounds bounds
+        {
+            get
+            {
+                var s = m_Sprite == null ? Vector3.zero : m_Sprite.bounds.size;
+                var ls = transform.lossyScale;
+                return new Bounds(transform.position, new Vector3(Math.Abs(s.x * ls.x), Math.Abs(s.y * ls.y), 0));
+            }
+        }
+    }
+
+    public class Collider2D : Behaviour
+    {
+        [SerializeField] bool m_IsTrigger;
+        [SerializeField] Vector2 m_Offset;
+        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
+        public Vector2 offset { get => m_Offset; set => m_Offset = value; }
+        public virtual Bounds bounds => new Bounds(Center, Vector3.zero);
+        internal Vector3 Center { get { var s = transform.lossyScale; return transform.position + new Vector3(m_Offset.x * s.x, m_Offset.y * s.y, 0); } }
+        public bool IsTouching(Collider2D other) => Physics2D.Touching(this, other);
+        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+    }
+
+    public sealed class BoxCollider2D : Collider2D
+    {
+        [SerializeField] Vector2 m_Size = Vector2.one;
+        public Vector2 size { get => m_Size; set => m_Size = value; }
+        public override Bounds bounds { get { var s = transform.lossyScale; return new Bounds(Center, new Vector3(Math.Abs(m_Size.x * s.x), Math.Abs(m_Size.y * s.y), 0)); } }
+    }
+
+    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public sealed class Rigidbody2D : Component
+    {
+        public RigidbodyType2D bodyType { get; set; }
+        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
+        public Vector2 velocity { get; set; }
+        public float gravityScale { get; set; } = 1;
+        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
+        public void MovePosition(Vector2 p) => position = p;
+    }
+
+    /// <summary>Trigger contacts between box colliders, tested each frame before Update.</summary>
+    public static class Physics2D
+    {
+        static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
+        internal static void Clear() => contacts.Clear();
+        internal static bool Touching(Collider2D a, Collider2D b) => contacts.Contains((a, b)) || contacts.Contains((b, a));
+
+        internal static void Simulate()
+        {
+            var live = EngineHost.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < live.Count; i++)
+                for (int j = i + 1; j < live.Count; j++)
+                {
+                    Collider2D a = live[i], b = live[j];
+                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger)) continue;
+                    if (Overlap(a.bounds, b.bounds)) now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
+                }
+            foreach (var p in contacts.Where(p => !now.Contains(p)).ToList())
+            {
+                contacts.Remove(p);
+                Send(p.Item1, p.Item2, "OnTriggerExit2D");
+            }
+            foreach (var p in now)
+            {
+                bool entered = contacts.Add(p);
+                Send(p.Item1, p.Item2, entered ? "OnTriggerEnter2D" : "OnTriggerStay2D");
+            }
+        }
+
+        static bool Overlap(Bounds a, Bounds b) => a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
+
+        static void Send(Collider2D a, Collider2D b, string message)
+        {
+            if (!a.destroyed) foreach (var m in a.gameObject.components.OfType<MonoBehaviour>().ToList()) EngineHost.Message(m, message, b);
+            if (!b.destroyed) foreach (var m in b.gameObject.components.OfType<MonoBehaviour>().ToList()) EngineHost.Message(m, message, a);
+        }
+    }
+
+    public class RuntimeAnimatorController : Object { }
+    public struct AnimatorStateInfo
+    {
+        internal string state;
+        public bool IsName(string name) => state == name;
+        public float normalizedTime { get; internal set; }
+    }
+
+    /// <summary>Keeps its parameters; the host attaches the clips' events with EngineHost.OnAnimation.</summary>
+    public sealed class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        string state = "";
+        public float speed { get; set; } = 1;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public bool applyRootMotion { get; set; }
+
+        public void SetTrigger(string name) { parameters[name] = true; EngineHost.AnimationStarted(this, name); }
+        public void ResetTrigger(string name) => parameters[name] = false;
+        public void SetBool(string name, bool value)
+        {
+            bool was = GetBool(name);
+            parameters[name] = value;
+            if (value && !was) EngineHost.AnimationStarted(this, name);
+        }
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; EngineHost.AnimationStarted(this, stateName); }
+        public void Rebind() { }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
+
+        internal override void EngineEnable() => EngineHost.AnimationStarted(this, null);
+    }
+
+    public sealed class AudioClip : Object
+    {
+        public float length { get; private set; }
+        public int samples { get; private set; }
+        public int frequency { get; private set; }
+        public int channels { get; private set; }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = lengthSamples / (float)frequency };
+    }
+
+    /// <summary>Plays nothing; a playing source prints the clip's name and is playing for the clip's length (real time).</summary>
+    public sealed class AudioSource : Behaviour
+    {
+        [SerializeField] AudioClip m_Clip;
+        [SerializeField] float m_Volume = 1, m_Pitch = 1;
+        [SerializeField] bool m_Loop, m_Mute, m_PlayOnAwake = true;
+        [SerializeField] Audio.AudioMixerGroup m_Output;
+        float endsAt = -1;
+        public AudioClip clip { get => m_Clip; set => m_Clip = value; }
+        public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
+        public float pitch { get => m_Pitch; set => m_Pitch = value; }
+        public bool loop { get => m_Loop; set => m_Loop = value; }
+        public bool mute { get => m_Mute; set => m_Mute = value; }
+        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
+        public Audio.AudioMixerGroup outputAudioMixerGroup { get => m_Output; set => m_Output = value; }
+        public float time { get; set; }
+        public bool isPlaying => endsAt >= 0 && isActiveAndEnabled && (m_Loop || Time.unscaledTime < endsAt - 1e-5f);
+
+        public void Play()
+        {
+            if (m_Clip == null || !isActiveAndEnabled) return;
+            endsAt = Time.unscaledTime + m_Clip.length / Math.Max(Math.Abs(m_Pitch), 0.01f);
+            Debug.Log($"Audio: {m_Clip.name}{(m_Mute ? " (muted)" : "")}");
+        }
+        public void PlayDelayed(float delay) => EngineHost.After(this, delay, Play);
+        public void PlayOneShot(AudioClip c, float volumeScale = 1)
+        {
+            if (c != null && isActiveAndEnabled) Debug.Log($"Audio: {c.name}{(m_Mute ? " (muted)" : "")}");
+        }
+        public void Stop() => endsAt = -1;
+        public void Pause() => endsAt = -1;
+        public void UnPause() => Play();
+
+        internal override void EngineEnable() { if (m_PlayOnAwake) Play(); }
+        internal override void EngineDisable() => endsAt = -1;
+    }
+
+    public sealed class AudioListener : Behaviour
+    {
+        public static float volume { get; set; } = 1;
+        public static bool pause { get; set; }
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    public class AudioMixerGroup : Object { public AudioMixer audioMixer { get; internal set; } }
+
+    /// <summary>Keeps its exposed parameters.</summary>
+    public class AudioMixer : Object
+    {
+        readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
+        public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
+        public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
+        public bool ClearFloat(string name) => parameters.Remove(name);
+    }
+}
