@@ -330,6 +330,7 @@ namespace UnityEngine
             finally { suspended--; buildScene = null; }
             foreach (var r in objects.Where(g => !g.destroyed && !g.isPrefab && g._transform._parent == null && g._scene.data == sd).ToList()) Refresh(r);
             SceneManager.RaiseLoaded(new Scene(sd), mode);
+            if (inPlay) Out.WriteLine($"[scene {name}]");
         }
 
         static void UnloadNow(string name)

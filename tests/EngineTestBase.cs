@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the game's tests: a fresh persistent data folder (PlayerPrefs, device id), a reset engine
+/// with every example scene registered, and the console (Debug.Log...) kept in Log.
+/// </summary>
+public abstract class EngineTestBase : IDisposable
+{
+    protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "obvotra-tests", Guid.NewGuid().ToString("N"));
+    protected readonly StringWriter Log = new StringWriter();
+
+    protected EngineTestBase()
+    {
+        Directory.CreateDirectory(DataPath);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+        EngineHost.Out = Log;
+        NewRun();
+    }
+
+    /// <summary>Starts the game again on the same data folder: prefs are read back from their file.</summary>
+    protected static void NewRun()
+    {
+        EngineHost.Reset();
+        ExampleScenes.RegisterAll();
+    }
+
+    /// <summary>What the player's `show` prints.</summary>
+    protected static string Show()
+    {
+        var w = new StringWriter();
+        EngineHost.Execute("show", w);
+        return w.ToString();
+    }
+
+    public virtual void Dispose()
+    {
+        EngineHost.Reset();
+        EngineHost.Out = Console.Out;
+        try { Directory.Delete(DataPath, true); } catch (IOException) { }
+    }
+}
