@@ -13,10 +13,7 @@ using System.Text.Json.Nodes;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { WindowsEditor = 7, WindowsPlayer = 2, OSXPlayer = 1, LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, Persian = 41, Arabic = 1, Unknown = 43 }
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Application
     {
@@ -31,25 +28,14 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string temporaryCachePath => Path.GetTempPath();
         public static string version => EngineHost.Version;
         public static string identifier => EngineHost.Identifier;
-        public static string productName => "ObvoTra";
-        public static string companyName => "";
         public static bool isPlaying => !EngineHost.quitRequested;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static RuntimePlatform platform => RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer : RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static NetworkReachability internetReachability => EngineHost.Reachability;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
         /// <summary>Ends the run: the player stops after this frame and Execute answers false.</summary>
         public static void Quit() => EngineHost.quitRequested = true;
-        public static void Quit(int exitCode) => Quit();
     }
 
     public static class QualitySettings
@@ -57,18 +43,11 @@ namespace UnityEngine
         public static int vSyncCount { get; set; } = 1;
     }
 
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-
     public static class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
-        public static float dpi => 160;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; }
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
 
     public static class SystemInfo
     {
@@ -85,9 +64,7 @@ namespace UnityEngine
             }
         }
         public static string deviceModel => "PC";
-        public static string deviceName => Environment.MachineName;
         public static string operatingSystem => RuntimeInformation.OSDescription;
-        public static int systemMemorySize => 4096;
     }
 
     public static class PlayerPrefs
@@ -142,21 +119,13 @@ namespace UnityEngine
         }
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogWarning(object message, Object context) => Write("Warning: ", message);
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning: ", string.Format(format, args));
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => Write("Error: ", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error: ", string.Format(format, args));
         public static void LogException(Exception exception) =>
             Write("Exception: ", exception.GetType().FullName + ": " + exception.Message + Environment.NewLine +
                 string.Join(Environment.NewLine, (exception.StackTrace ?? "").Split('\n').Take(4).Select(l => l.TrimEnd())));
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition, object message = null) { if (!condition) Write("Assertion failed: ", message ?? ""); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
-        public static void Break() { }
     }
 
     public enum KeyCode
@@ -167,7 +136,7 @@ namespace UnityEngine
         Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
         F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
         RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1, Mouse2
+        Mouse0 = 323
     }
 
     public static class Input
@@ -191,31 +160,14 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.ContainsKey(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => down.Count > 0;
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static Vector3 mousePosition { get; set; }
-        public static int touchCount => 0;
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     /// <summary>An orthographic camera looking down +z; the view is orthographicSize high (half) and Screen's aspect wide.</summary>
     public sealed class Camera : Behaviour
     {
         [SerializeField] float m_OrthographicSize = 5;
-        [SerializeField] bool m_Orthographic = true;
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
-        public float fieldOfView { get; set; } = 60;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; }
-        public float depth { get; set; }
         public float aspect => Screen.width / (float)Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         public static Camera main => EngineHost.LiveObjects().Where(g => g.activeInHierarchy && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 
@@ -231,8 +183,6 @@ namespace UnityEngine
             var local = new Vector3((s.x / Screen.width * 2 - 1) * w, (s.y / Screen.height * 2 - 1) * h, s.z);
             return transform.position + transform.rotation * local;
         }
-        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
     }
 
     /// <summary>Unity's JSON: the public and [SerializeField] fields (not properties) of the object.</summary>
@@ -249,7 +199,6 @@ namespace UnityEngine
             Fill(o, JsonNode.Parse(json) as JsonObject);
             return o;
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => Fill(objectToOverwrite, JsonNode.Parse(json) as JsonObject);
 
         static IEnumerable<FieldInfo> Fields(Type t) => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(f => !f.IsInitOnly && (f.Attributes & System.Reflection.FieldAttributes.NotSerialized) == 0 && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !typeof(Delegate).IsAssignableFrom(f.FieldType));
@@ -260,7 +209,8 @@ namespace UnityEngine
             if (v is string s) return JsonValue.Create(s);
             if (t.IsEnum) return JsonValue.Create(Convert.ToInt64(v));
             if (v is bool b) return JsonValue.Create(b);
-            if (t.IsPrimitive) return JsonValue.Create(Convert.ToDouble(v, CultureInfo.InvariantCulture) is double d && d == Math.Floor(d) && !(v is float || v is double) ? (JsonNode)JsonValue.Create(Convert.ToInt64(v)) : JsonValue.Create(Convert.ToDouble(v)));
+            if (v is float || v is double) return JsonValue.Create(Convert.ToDouble(v, CultureInfo.InvariantCulture));
+            if (t.IsPrimitive) return JsonValue.Create(Convert.ToInt64(v, CultureInfo.InvariantCulture));
             if (v is Object uo) return new JsonObject { ["instanceID"] = uo.GetInstanceID() };
             if (v is IList list)
             {

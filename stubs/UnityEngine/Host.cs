@@ -53,8 +53,8 @@ namespace UnityEngine
             sceneBuilders.Clear(); loadedScenes.Clear(); sceneOps.Clear(); timers.Clear(); animationEvents.Clear(); requests.Clear();
             loadedScenes.Add(ddolScene);
             activeScene = null; buildScene = null; suspended = 0;
-            time = unscaledTime = time0 = 0; Time.frameCount = 0; Time.timeScale = 1; Time.deltaTime = Time.unscaledDeltaTime = 0;
-            Input.Clear(); Physics2D.Clear(); Renderer.Clear(); context.Clear(); SceneManager.ClearEvents();
+            time = unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1; Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Input.Clear(); Physics2D.Clear(); context.Clear();
             quitRequested = false; inPlay = false;
             Version = "1.0"; Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             PlayerPrefs.Reload();
@@ -80,6 +80,13 @@ namespace UnityEngine
                 Thread.Sleep(2);
             }
             return true;
+        }
+
+        /// <summary>Runs host code (a test's call into the game) on the frame loop's thread and SynchronizationContext, as a script's call.</summary>
+        public static void Run(Action action)
+        {
+            using var _ = Enter();
+            action();
         }
 
         static IDisposable Enter()

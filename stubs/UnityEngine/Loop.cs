@@ -21,7 +21,7 @@ namespace UnityEngine
         static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         static readonly List<SceneData> loadedScenes = new List<SceneData>();
-        static readonly List<AsyncOperation> sceneOps = new List<AsyncOperation>();
+        static readonly List<(string, LoadSceneMode)> sceneOps = new List<(string, LoadSceneMode)>();
         static readonly SceneData ddolScene = new SceneData { name = "DontDestroyOnLoad", handle = -1, loaded = true };
         static SceneData activeScene, buildScene;
         static int suspended, nextOrder, nextHandle;
@@ -231,7 +231,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
             var g = src._transform is RectTransform ? new GameObject(src.name, typeof(RectTransform)) : new GameObject(src.name);
-            g._activeSelf = src._activeSelf; g.tag = src.tag; g.layer = src.layer;
+            g._activeSelf = src._activeSelf; g.tag = src.tag;
             map[src] = g;
             foreach (var c in src.components)
                 map[c] = c is Transform ? g._transform : g.AddComponent(c.GetType());
@@ -292,62 +292,46 @@ namespace UnityEngine
         // ---- scenes ----
         internal static Scene ActiveScene => new Scene(activeScene ?? NewUntitled());
 
-        internal static AsyncOperation QueueScene(string name, LoadSceneMode mode, bool unload)
+        // Scenes load at the start of the next frame, as in Unity.
+        internal static void QueueScene(string name, LoadSceneMode mode)
         {
-            if (!unload && !sceneBuilders.ContainsKey(name))
-            {
-                Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
-                return null;
-            }
-            var op = new AsyncOperation { sceneName = name, mode = mode, unload = unload };
-            sceneOps.Add(op);
-            return op;
+            if (sceneBuilders.ContainsKey(name)) sceneOps.Add((name, mode));
+            else Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
         }
 
         static void ProcessSceneOps()
         {
             while (sceneOps.Count > 0)
             {
-                var op = sceneOps[0];
-                if (!op.allowSceneActivation) { op.progress = 0.9f; return; }
+                var (name, mode) = sceneOps[0];
                 sceneOps.RemoveAt(0);
-                if (op.unload) UnloadNow(op.sceneName);
-                else LoadNow(op.sceneName, op.mode);
-                op.Complete();
+                LoadNow(name, mode);
             }
         }
 
         static void LoadNow(string name, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
-                foreach (var s in loadedScenes.Where(s => s != ddolScene).ToList()) UnloadNow(s.name);
+                foreach (var s in loadedScenes.Where(s => s != ddolScene).ToList()) UnloadNow(s);
             var sd = new SceneData { name = name, handle = ++nextHandle, loaded = true };
             loadedScenes.Add(sd);
-            if (mode == LoadSceneMode.Single || activeScene == null) { activeScene = sd; time0 = time; }
+            if (mode == LoadSceneMode.Single || activeScene == null) activeScene = sd;
             suspended++;
             buildScene = sd;
             try { sceneBuilders[name](); }
             finally { suspended--; buildScene = null; }
             foreach (var r in objects.Where(g => !g.destroyed && !g.isPrefab && g._transform._parent == null && g._scene.data == sd).ToList()) Refresh(r);
-            SceneManager.RaiseLoaded(new Scene(sd), mode);
             if (inPlay) Out.WriteLine($"[scene {name}]");
         }
 
-        static void UnloadNow(string name)
+        static void UnloadNow(SceneData sd)
         {
-            var sd = loadedScenes.FirstOrDefault(s => s.name == name && s != ddolScene);
-            if (sd == null) return;
             foreach (var r in objects.Where(g => !g.destroyed && !g.isPrefab && g._transform._parent == null && g._scene.data == sd).ToList()) DestroyNow(r);
             sd.loaded = false;
             loadedScenes.Remove(sd);
             if (activeScene == sd) activeScene = loadedScenes.FirstOrDefault(s => s != ddolScene);
-            SceneManager.RaiseUnloaded(new Scene(sd));
         }
 
-        internal static void SetActive(SceneData sd) { if (sd != null && sd.loaded) activeScene = sd; }
-        internal static SceneData FindScene(string name) => loadedScenes.FirstOrDefault(s => s.name == name);
-        internal static int SceneCount => loadedScenes.Count(s => s != ddolScene);
-        internal static IEnumerable<GameObject> Roots(SceneData sd) => objects.Where(g => !g.destroyed && !g.isPrefab && g._transform._parent == null && g._scene.data == sd);
 
         // ---- coroutines & timers ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -379,20 +363,16 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.waitFor = y;
                 if (y is WaitForSeconds w) co.waitUntil = (float)(time + w.seconds);
-                else if (y is WaitForSecondsRealtime wr) co.waitUntil = (float)(unscaledTime + wr.waitTime);
                 break;
             }
             if (co.done) coroutines.Remove(co);
         }
 
-        static bool Ready(Coroutine co, bool endOfFrame)
+        static bool Ready(Coroutine co)
         {
-            if (co.waitFor is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame) return false;
             switch (co.waitFor)
             {
                 case WaitForSeconds _: return time >= co.waitUntil - 1e-5;
-                case WaitForSecondsRealtime _: return unscaledTime >= co.waitUntil - 1e-5;
                 case Coroutine c: return c.done;
                 case AsyncOperation op: return op.isDone;
                 case CustomYieldInstruction cy: return !cy.keepWaiting;
@@ -400,10 +380,10 @@ namespace UnityEngine
             }
         }
 
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
             foreach (var co in coroutines.ToList())
-                if (!co.done && Ready(co, endOfFrame)) Advance(co);
+                if (!co.done && Ready(co)) Advance(co);
         }
 
         internal static void StopCoroutine(MonoBehaviour owner, Coroutine co, IEnumerator routine)
@@ -436,10 +416,8 @@ namespace UnityEngine
         }
 
         // ---- the frame ----
-        static double time0;
         internal static float Time_time => (float)time;
         internal static float Time_unscaled => (float)unscaledTime;
-        internal static float Time_sinceLevelLoad => (float)(time - time0);
 
         static void Frame(float dt)
         {
@@ -457,13 +435,12 @@ namespace UnityEngine
             foreach (var m in behaviours.ToList())
                 if (m.running && m.started) Message(m, "Update", null);
             context.Pump();
-            RunCoroutines(false);
+            RunCoroutines();
             RunInvokes();
             RunTimers();
             foreach (var m in behaviours.ToList())
                 if (m.running && m.started) Message(m, "LateUpdate", null);
             Renderer.CheckVisibility();
-            RunCoroutines(true);
             foreach (var o in pendingDestroy.Where(o => o.destroyAt <= time + 1e-5).ToList()) DestroyNow(o);
             Input.EndFrame();
         }
@@ -474,19 +451,14 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float smoothDeltaTime => deltaTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time => EngineHost.Time_time;
         public static float unscaledTime => EngineHost.Time_unscaled;
         public static float realtimeSinceStartup => EngineHost.Time_unscaled;
-        public static float timeSinceLevelLoad => EngineHost.Time_sinceLevelLoad;
         public static int frameCount { get; internal set; }
     }
 
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -494,38 +466,11 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting => false;
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
-        internal string sceneName; internal LoadSceneMode mode; internal bool unload;
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        internal void Complete()
-        {
-            progress = 1; isDone = true;
-            try { completed?.Invoke(this); } catch (Exception e) { Debug.LogException(e); }
-        }
+        public float progress => isDone ? 1 : 0;
     }
 
     /// <summary>The main thread's SynchronizationContext: posted continuations run in the frame loop.</summary>
@@ -563,10 +508,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(EngineHost.SceneData data) { this.data = data; }
         public string name => data?.name;
         public int handle => data?.handle ?? 0;
-        public bool isLoaded => data != null && data.loaded;
-        public int buildIndex => -1;
         public bool IsValid() => data != null;
-        public GameObject[] GetRootGameObjects() => EngineHost.Roots(data).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.data == b.data;
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;
         public override bool Equals(object o) => o is Scene s && s.data == data;
@@ -575,21 +517,8 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        internal static void RaiseLoaded(Scene s, LoadSceneMode m) { try { sceneLoaded?.Invoke(s, m); } catch (Exception e) { Debug.LogException(e); } }
-        internal static void RaiseUnloaded(Scene s) { try { sceneUnloaded?.Invoke(s); } catch (Exception e) { Debug.LogException(e); } }
-        internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; }
-
-        public static int sceneCount => EngineHost.SceneCount;
         public static Scene GetActiveScene() => EngineHost.ActiveScene;
-        public static bool SetActiveScene(Scene scene) { EngineHost.SetActive(scene.data); return scene.isLoaded; }
-        public static Scene GetSceneByName(string name) => new Scene(EngineHost.FindScene(name));
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineHost.QueueScene(sceneName, mode, false);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => EngineHost.QueueScene(sceneName, mode, false);
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => EngineHost.QueueScene(sceneName, LoadSceneMode.Single, true);
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.name);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineHost.QueueScene(sceneName, mode);
     }
 }

@@ -33,7 +33,6 @@ namespace UnityEngine
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
-        public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
     }
 
@@ -42,16 +41,12 @@ namespace UnityEngine
     {
         readonly UnityWebRequest request;
         public WWW(string url) { this.url = url; request = UnityWebRequest.Get(url); request.SendWebRequest(); }
-        public WWW(string url, WWWForm form) { this.url = url; request = UnityWebRequest.Post(url, form); request.SendWebRequest(); }
         public string url { get; }
         public bool isDone => request.isDone;
-        public float progress => isDone ? 1 : 0;
         public override bool keepWaiting => !isDone;
         public string error => !isDone || request.result == UnityWebRequest.Result.Success ? null
             : request.result == UnityWebRequest.Result.ProtocolError ? $"{request.responseCode} {request.reason}" : request.error;
         public string text => isDone ? request.downloadHandler.text : "";
-        public byte[] bytes => isDone ? request.downloadHandler.data : new byte[0];
-        public Dictionary<string, string> responseHeaders => request.GetResponseHeaders() ?? new Dictionary<string, string>();
         public void Dispose() => request.Dispose();
     }
 }
@@ -61,7 +56,7 @@ namespace UnityEngine.Networking
     public class UploadHandler : IDisposable
     {
         public byte[] data { get; protected set; }
-        public string contentType { get; set; }
+        internal string contentType;
         public void Dispose() { }
     }
     public sealed class UploadHandlerRaw : UploadHandler
@@ -73,7 +68,6 @@ namespace UnityEngine.Networking
     {
         public byte[] data { get; internal set; }
         public string text => data == null ? "" : Encoding.UTF8.GetString(data);
-        public bool isDone { get; internal set; }
         public void Dispose() { }
     }
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
@@ -86,42 +80,28 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE", kHttpVerbHEAD = "HEAD", kHttpVerbCREATE = "CREATE";
+        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT";
 
         readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
-        Dictionary<string, string> responseHeaders;
         UnityWebRequestAsyncOperation operation;
-        internal Task<(long code, string reason, byte[] body, Dictionary<string, string> headers)> task;
+        internal Task<(long code, string reason, byte[] body)> task;
 
-        public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         { this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler; }
 
         public string url { get; set; }
-        public Uri uri { get => new Uri(url); set => url = value.ToString(); }
         public string method { get; set; } = kHttpVerbGET;
         public int timeout { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public DownloadHandler downloadHandler { get; set; }
-        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-        public bool disposeUploadHandlerOnDispose { get; set; } = true;
-        public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; }
-        public int redirectLimit { get; set; } = 32;
         public bool isDone { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
         public long responseCode { get; private set; }
         internal string reason;
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
-        public float downloadProgress => isDone ? 1 : 0;
-        public float uploadProgress => isDone ? 1 : 0;
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
         public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, Encoding.UTF8.GetBytes(bodyData));
         public static UnityWebRequest Put(string uri, byte[] bodyData) =>
             new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData) { contentType = "application/octet-stream" });
@@ -130,8 +110,6 @@ namespace UnityEngine.Networking
         /// <summary>The string is URL-encoded and sent as a form body.</summary>
         public static UnityWebRequest Post(string uri, string postData) =>
             new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""))) { contentType = "application/x-www-form-urlencoded" });
-        public static UnityWebRequest Post(string uri, string postData, string contentType) =>
-            new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = contentType });
 
         public void SetRequestHeader(string name, string value)
         {
@@ -140,9 +118,6 @@ namespace UnityEngine.Networking
             headers.RemoveAll(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase));
             headers.Add(new KeyValuePair<string, string>(name, value));
         }
-        public string GetRequestHeader(string name) => headers.FirstOrDefault(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
-        public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out var v) ? v : null;
-        public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -170,8 +145,7 @@ namespace UnityEngine.Networking
                 using var cts = seconds > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(seconds)) : new CancellationTokenSource();
                 using var resp = await EngineHost.http.SendAsync(msg, cts.Token);
                 var body = await resp.Content.ReadAsByteArrayAsync(cts.Token);
-                var hs = resp.Headers.Concat(resp.Content.Headers).GroupBy(h => h.Key).ToDictionary(g => g.Key, g => string.Join(", ", g.First().Value));
-                return ((long)resp.StatusCode, resp.ReasonPhrase, body, hs);
+                return ((long)resp.StatusCode, resp.ReasonPhrase, body);
             });
             EngineHost.Track(this);
             return operation;
@@ -181,8 +155,8 @@ namespace UnityEngine.Networking
         {
             if (task.IsCompletedSuccessfully)
             {
-                var (code, why, body, hs) = task.Result;
-                responseCode = code; reason = why; responseHeaders = hs;
+                var (code, why, body) = task.Result;
+                responseCode = code; reason = why;
                 if (downloadHandler != null) downloadHandler.data = body;
                 if (code >= 400) { result = Result.ProtocolError; error = $"HTTP/1.1 {code} {why}"; }
                 else result = Result.Success;
@@ -193,13 +167,10 @@ namespace UnityEngine.Networking
                 result = Result.ConnectionError;
                 error = task.IsCanceled || e is OperationCanceledException || e is TimeoutException ? "Request timeout" : "Cannot connect to destination host";
             }
-            if (downloadHandler != null) downloadHandler.isDone = true;
             isDone = true;
-            operation.webRequest = this;
-            operation.Complete();
+            operation.isDone = true;
         }
 
-        public void Abort() { }
         public void Dispose() { }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public void Apply() { }
     }
 
     public class TextAsset : Object
@@ -25,21 +24,16 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Rect rect { get; internal set; }
-        public Texture2D texture { get; internal set; }
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0));
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) => new Sprite { texture = texture, rect = rect, name = "" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => new Sprite { rect = rect, name = texture.name };
+
     }
 
     public class Renderer : Component
     {
         [SerializeField] bool m_Enabled = true;
-        [SerializeField] int m_SortingOrder;
-        internal bool visible = true;
+        internal bool visible;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public string sortingLayerName { get; set; } = "Default";
-        public Material material { get; set; } = new Material();
-        public bool isVisible => visible;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
         // OnBecameVisible / OnBecameInvisible: a renderer is visible while its bounds meet the main camera's view.
@@ -59,19 +53,14 @@ namespace UnityEngine
                     foreach (var m in g.components.OfType<MonoBehaviour>().ToList()) EngineHost.Message(m, now ? "OnBecameVisible" : "OnBecameInvisible", null);
                 }
         }
-        internal static void Clear() { }
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_FlipX, m_FlipY;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
-        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
-        public Vector2 size { get; set; } = Vector2.one;
         public override Bounds bounds
         {
             get
@@ -91,26 +80,13 @@ namespace UnityEngine
         public Vector2 offset { get => m_Offset; set => m_Offset = value; }
         public virtual Bounds bounds => new Bounds(Center, Vector3.zero);
         internal Vector3 Center { get { var s = transform.lossyScale; return transform.position + new Vector3(m_Offset.x * s.x, m_Offset.y * s.y, 0); } }
-        public bool IsTouching(Collider2D other) => Physics2D.Touching(this, other);
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
     }
 
     public sealed class BoxCollider2D : Collider2D
     {
-        [SerializeField] Vector2 m_Size = Vector2.one;
+        [SerializeField] Vector2 m_Size = new Vector2(1, 1);
         public Vector2 size { get => m_Size; set => m_Size = value; }
         public override Bounds bounds { get { var s = transform.lossyScale; return new Bounds(Center, new Vector3(Math.Abs(m_Size.x * s.x), Math.Abs(m_Size.y * s.y), 0)); } }
-    }
-
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-    public sealed class Rigidbody2D : Component
-    {
-        public RigidbodyType2D bodyType { get; set; }
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public Vector2 velocity { get; set; }
-        public float gravityScale { get; set; } = 1;
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public void MovePosition(Vector2 p) => position = p;
     }
 
     /// <summary>Trigger contacts between box colliders, tested each frame before Update.</summary>
@@ -118,7 +94,6 @@ namespace UnityEngine
     {
         static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         internal static void Clear() => contacts.Clear();
-        internal static bool Touching(Collider2D a, Collider2D b) => contacts.Contains((a, b)) || contacts.Contains((b, a));
 
         internal static void Simulate()
         {
@@ -152,25 +127,13 @@ namespace UnityEngine
         }
     }
 
-    public class RuntimeAnimatorController : Object { }
-    public struct AnimatorStateInfo
-    {
-        internal string state;
-        public bool IsName(string name) => state == name;
-        public float normalizedTime { get; internal set; }
-    }
-
     /// <summary>Keeps its parameters; the host attaches the clips' events with EngineHost.OnAnimation.</summary>
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        string state = "";
         public float speed { get; set; } = 1;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool applyRootMotion { get; set; }
 
         public void SetTrigger(string name) { parameters[name] = true; EngineHost.AnimationStarted(this, name); }
-        public void ResetTrigger(string name) => parameters[name] = false;
         public void SetBool(string name, bool value)
         {
             bool was = GetBool(name);
@@ -179,12 +142,8 @@ namespace UnityEngine
         }
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; EngineHost.AnimationStarted(this, stateName); }
-        public void Rebind() { }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0) => EngineHost.AnimationStarted(this, stateName);
 
         internal override void EngineEnable() => EngineHost.AnimationStarted(this, null);
     }
@@ -192,67 +151,50 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public int channels { get; private set; }
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = lengthSamples / (float)frequency };
+            new AudioClip { name = name, length = lengthSamples / (float)frequency };
     }
 
     /// <summary>Plays nothing; a playing source prints the clip's name and is playing for the clip's length (real time).</summary>
     public sealed class AudioSource : Behaviour
     {
         [SerializeField] AudioClip m_Clip;
-        [SerializeField] float m_Volume = 1, m_Pitch = 1;
+        [SerializeField] float m_Volume = 1;
         [SerializeField] bool m_Loop, m_Mute, m_PlayOnAwake = true;
-        [SerializeField] Audio.AudioMixerGroup m_Output;
         float endsAt = -1;
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
-        public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get => m_Output; set => m_Output = value; }
-        public float time { get; set; }
-        public bool isPlaying => endsAt >= 0 && isActiveAndEnabled && (m_Loop || Time.unscaledTime < endsAt - 1e-5f);
+        public bool isPlaying => endsAt >= 0 && Live && (m_Loop || Time.unscaledTime < endsAt - 1e-5f);
+
+        bool Live => enabled && gameObject.activeInHierarchy;
 
         public void Play()
         {
-            if (m_Clip == null || !isActiveAndEnabled) return;
-            endsAt = Time.unscaledTime + m_Clip.length / Math.Max(Math.Abs(m_Pitch), 0.01f);
+            if (m_Clip == null || !Live) return;
+            endsAt = Time.unscaledTime + m_Clip.length;
             Debug.Log($"Audio: {m_Clip.name}{(m_Mute ? " (muted)" : "")}");
         }
-        public void PlayDelayed(float delay) => EngineHost.After(this, delay, Play);
         public void PlayOneShot(AudioClip c, float volumeScale = 1)
         {
-            if (c != null && isActiveAndEnabled) Debug.Log($"Audio: {c.name}{(m_Mute ? " (muted)" : "")}");
+            if (c != null && Live) Debug.Log($"Audio: {c.name}{(m_Mute ? " (muted)" : "")}");
         }
         public void Stop() => endsAt = -1;
-        public void Pause() => endsAt = -1;
-        public void UnPause() => Play();
 
         internal override void EngineEnable() { if (m_PlayOnAwake) Play(); }
         internal override void EngineDisable() => endsAt = -1;
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1;
-        public static bool pause { get; set; }
-    }
 }
 
 namespace UnityEngine.Audio
 {
-    public class AudioMixerGroup : Object { public AudioMixer audioMixer { get; internal set; } }
-
     /// <summary>Keeps its exposed parameters.</summary>
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         public bool SetFloat(string name, float value) { parameters[name] = value; return true; }
-        public bool GetFloat(string name, out float value) => parameters.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => parameters.Remove(name);
     }
 }
