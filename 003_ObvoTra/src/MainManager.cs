@@ -21,7 +21,6 @@ public class MainManager : MonoBehaviour
     private void Awake()
     {
         _refrence = this;
-        DontDestroyOnLoad(gameObject);
     }
 
     private void Start()
