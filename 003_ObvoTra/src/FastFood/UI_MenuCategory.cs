@@ -26,7 +26,6 @@ namespace FastFood
                 var b = Instantiate(m_itemPrefab, m_content);
                 b.name = item.Name;
                 b.GetComponentInChildren<Text>().text = item.Name + " " + item.Price;
-                b.gameObject.SetActive(true);
                 b.onClick.AddListener(() => OnClickItem?.Invoke(this.category, item));
             }
         }
