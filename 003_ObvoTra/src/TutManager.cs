@@ -3,7 +3,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The scene's tutorial: its steps go in order while PlayerPrefs[sceneName] is 0. A step is done
-/// only when it is the next one; when the last is done the flag becomes 1.
+/// only when it is the next one, and then the step after it is shown; when the last is done the
+/// flag becomes 1.
 /// </summary>
 public class TutManager : MonoBehaviour
 {
@@ -46,11 +47,13 @@ public class TutManager : MonoBehaviour
             return;
         }
         doneIndex = index;
-        tutText.gameObject.SetActive(false);
         if (doneIndex == texts.Length - 1)
         {
+            tutText.gameObject.SetActive(false);
             PlayerPrefs.SetInt(sceneName, 1);
             PlayerPrefs.Save();
+            return;
         }
+        ShowNextText();
     }
 }
