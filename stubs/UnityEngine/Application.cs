@@ -125,7 +125,7 @@ namespace UnityEngine
         public static void LogError(object message, Object context) => Write("Error: ", message);
         public static void LogException(Exception exception) =>
             Write("Exception: ", exception.GetType().FullName + ": " + exception.Message + Environment.NewLine +
-                string.Join(Environment.NewLine, (exception.StackTrace ?? "").Split('\n').Take(4).Select(l => l.TrimEnd())));
+                string.Join(Environment.NewLine, (exception.StackTrace ?? "").Split('\n').Where(l => !l.Contains(" System.Reflection.")).Take(4).Select(l => l.TrimEnd())));
     }
 
     public enum KeyCode

@@ -222,7 +222,8 @@ namespace UnityEngine
         /// <summary>
         /// An animation event: when the trigger is set (or the bool becomes true, or Play names the state) on this
         /// animator, callback runs after delay seconds of scaled time. A null parameter stands for the default
-        /// state, which starts when the animator is enabled.
+        /// state, which starts when the animator is enabled. Instantiate gives a clone the prefab's events, those
+        /// that are a method of a component in the prefab (not a lambda) pointed at the clone's component.
         /// </summary>
         public static void OnAnimation(Animator animator, string parameter, float delay, Action callback)
         {

@@ -216,6 +216,9 @@ namespace UnityEngine
             {
                 clone = CloneTree(src, map);
                 foreach (var pair in map.ToList()) if (pair.Key is Component sc) CopyFields(sc, (Component)pair.Value, map);
+                foreach (var pair in map.ToList())
+                    if (pair.Key is Animator a && animationEvents.TryGetValue(a, out var events))
+                        animationEvents[(Animator)pair.Value] = events.Select(e => (e.parameter, e.delay, (Action)Remap(e.callback, map))).ToList();
                 clone.name = src.name + "(Clone)";
                 clone._scene = new Scene(SceneForNew());
                 var t = clone._transform;
@@ -287,7 +290,9 @@ namespace UnityEngine
             return copy;
         }
 
-        internal static Object Remap(Object o, Dictionary<Object, Object> map) => o != null && map.TryGetValue(o, out var m) ? m : o;
+        /// <summary>A delegate on a component of the copied hierarchy, pointed at the clone's component.</summary>
+        internal static Delegate Remap(Delegate d, Dictionary<Object, Object> map) =>
+            d.Target is Object o && map.TryGetValue(o, out var m) && !d.Method.IsStatic ? Delegate.CreateDelegate(d.GetType(), m, d.Method) : d;
 
         // ---- scenes ----
         internal static Scene ActiveScene => new Scene(activeScene ?? NewUntitled());
@@ -314,6 +319,7 @@ namespace UnityEngine
             if (mode == LoadSceneMode.Single)
                 foreach (var s in loadedScenes.Where(s => s != ddolScene).ToList()) UnloadNow(s);
             var sd = new SceneData { name = name, handle = ++nextHandle, loaded = true };
+            if (inPlay) Out.WriteLine($"[scene {name}]");
             loadedScenes.Add(sd);
             if (mode == LoadSceneMode.Single || activeScene == null) activeScene = sd;
             suspended++;
@@ -321,7 +327,6 @@ namespace UnityEngine
             try { sceneBuilders[name](); }
             finally { suspended--; buildScene = null; }
             foreach (var r in objects.Where(g => !g.destroyed && !g.isPrefab && g._transform._parent == null && g._scene.data == sd).ToList()) Refresh(r);
-            if (inPlay) Out.WriteLine($"[scene {name}]");
         }
 
         static void UnloadNow(SceneData sd)

@@ -28,9 +28,7 @@ namespace UnityEngine.Events
         internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
         {
             var copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
-            foreach (var d in calls)
-                copy.calls.Add(d.Target is Object o && map.TryGetValue(o, out var m) && !d.Method.IsStatic
-                    ? Delegate.CreateDelegate(d.GetType(), m, d.Method) : d);
+            foreach (var d in calls) copy.calls.Add(EngineHost.Remap(d, map));
             return copy;
         }
     }
