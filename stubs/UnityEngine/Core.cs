@@ -122,10 +122,8 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
 
         // Engine hooks for the built-in components (AudioSource plays on awake, Animator starts its default state).
-        internal virtual void EngineAwake() { }
         internal virtual void EngineEnable() { }
         internal virtual void EngineDisable() { }
-        internal virtual void EngineDestroy() { }
     }
 
     public class Behaviour : Component

@@ -101,7 +101,6 @@ namespace UnityEngine
             if (active && !b.awoken)
             {
                 b.awoken = true;
-                Guard(b.EngineAwake);
                 Message(b, "Awake", null);
             }
             bool run = go.activeInHierarchy && b.m_Enabled && b.awoken && !b.destroyed;
@@ -185,7 +184,7 @@ namespace UnityEngine
 
         static void Finish(Component c)
         {
-            if (c is Behaviour b && b.awoken) { Message(b, "OnDestroy", null); Guard(b.EngineDestroy); }
+            if (c is Behaviour b && b.awoken) Message(b, "OnDestroy", null);
             c.destroyed = true;
             if (c is MonoBehaviour m) { behaviours.Remove(m); StopCoroutines(m); invokes.RemoveAll(i => i.owner == m); }
         }
