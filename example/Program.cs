@@ -13,7 +13,7 @@ public class SceneAttribute : Attribute
 
 public static class ExampleScenes
 {
-    public const string FirstScene = "Splash";
+    public const string FirstScene = "Start";
 
     /// <summary>Registers every [Scene] builder with the engine.</summary>
     public static void RegisterAll()

@@ -16,6 +16,9 @@ public class ServerTime : MonoBehaviour
     /// </summary>
     private DateTime syncTime;   // Time when we last synced with the server.
 
+    // The time web service (a setting).
+    public string TimeServiceURL = "http://time.example/_webservices/currenttime.php";
+
     #region HTTP GET RESPONSE METHODS
 
     public void FetchUctTime(Action<DateTime> onDone, Action<string> onError = null)
@@ -39,7 +42,7 @@ public class ServerTime : MonoBehaviour
     private IEnumerator _FetchUctTime(Action<DateTime> onDone, Action<string> onError)
     {
         DateTime dtDateTime = DateTime.MinValue;
-        WWW www = new WWW("http://time.example/_webservices/currenttime.php");
+        WWW www = new WWW(TimeServiceURL);
 
         yield return www;
 
