@@ -35,6 +35,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "client-example") return ClientExample.Run();
         ExampleScenes.RegisterAll();
         return EngineHost.Play(args.Length > 0 ? args[0] : ExampleScenes.FirstScene, Console.In, Console.Out);
     }
