@@ -18,7 +18,6 @@ namespace GameEvents
         private void Awake()
         {
             _refrence = this;
-            DontDestroyOnLoad(gameObject);
             _events = JsonConvert.DeserializeObject<Dictionary<string, bool>>(UserData.GetString(SaveKey, "{}"));
         }
 

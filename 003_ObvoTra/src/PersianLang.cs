@@ -21,7 +21,6 @@ public class PersianLang : MonoBehaviour
     private void Awake()
     {
         _refrence = this;
-        DontDestroyOnLoad(gameObject);
     }
 
     public string GetText(string text)

@@ -13,7 +13,6 @@ public class StoryData : MonoBehaviour
     private void Awake()
     {
         _refrence = this;
-        DontDestroyOnLoad(gameObject);
     }
 
     public int CheckPoint

@@ -20,7 +20,6 @@ namespace LanguageHandler
         private void Awake()
         {
             _refrence = this;
-            DontDestroyOnLoad(gameObject);
         }
 
         public Language CurrentLanguage
