@@ -74,17 +74,6 @@ namespace Conversation
             return new TranslatedText { Text = texts[language], IsAlignRight = rtl, RTLRequired = rtl };
         }
 
-        /// <summary>
-        /// The tap on the screen goes to the open box.
-        /// </summary>
-        public void OnTap()
-        {
-            if (_current)
-            {
-                _current.PlayerTouched();
-            }
-        }
-
         public void visionReadyForEnd()
         {
             bool last = _index >= _lines.Length - 1;
@@ -97,10 +86,6 @@ namespace Conversation
             if (_index < _lines.Length)
             {
                 showLine();
-            }
-            else
-            {
-                _current = null;
             }
         }
 
