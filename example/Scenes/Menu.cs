@@ -99,7 +99,7 @@ public static class MenuScenes
         visualizer.Coins = new CoinVisualizer_Coin[8];
         for (int i = 0; i < visualizer.Coins.Length; i++)
         {
-            var coin = UI<CoinVisualizer_Coin>(visualizer.gameObject, "FlyingCoin" + i);
+            var coin = visualizer.Coins[i] = UI<CoinVisualizer_Coin>(visualizer.gameObject, "FlyingCoin" + i);
             coin.MyGameObject = coin.gameObject;
             coin.MyRectTransform = (RectTransform)coin.transform;
             coin.MyAudio = coin.gameObject.AddComponent<AudioSource>();
@@ -134,7 +134,7 @@ public static class MenuScenes
         coins.AddNumbers = new CoinSystem_AddNumber[3];
         for (int i = 0; i < coins.AddNumbers.Length; i++)
         {
-            var number = UI<CoinSystem_AddNumber>(coins.gameObject, "AddNumber" + i);
+            var number = coins.AddNumbers[i] = UI<CoinSystem_AddNumber>(coins.gameObject, "AddNumber" + i);
             number.MyGameObject = number.gameObject;
             number.MyRect = (RectTransform)number.transform;
             number.MyText = UI<Text>(number.gameObject, "AddNumberText" + i);
