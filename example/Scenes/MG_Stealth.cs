@@ -98,7 +98,7 @@ public static class MG_StealthScene
     /// </summary>
     static MG_Stealth_Enemy Guard(string name, Transform room, float x, bool mainRight)
     {
-        var obj = Parts.Child(name, room);
+        var obj = Parts.Child(name + "Enemy", room);
         obj.transform.position = new Vector3(x, 1, 0);
         var body = Parts.Child(name + "Body", obj.transform, typeof(Animator));
         var look = Parts.Text(name + "Look", body.transform, "looks ahead");
