@@ -69,6 +69,10 @@ public class MainManager : MonoBehaviour
         CoinSystem.Instance.AddCoin(value);
     }
 
+    /// <summary>
+    /// The market round has ended: its coins are paid by the market and the story counted the
+    /// checkpoint on the way there, so nothing is left to keep.
+    /// </summary>
     public void OnPlayedMarketGame()
     {
     }
