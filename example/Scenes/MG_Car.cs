@@ -34,7 +34,11 @@ public static class MG_CarScene
         spidyObj.transform.position = poses[0].position;
         Parts.Field(spidy, "_transform", spidyObj.transform);
         Parts.Field(spidy, "_poses", poses);
-        Parts.Field(spidy, "_pivotAnimator", Parts.Child("Pivot", spidyObj.transform, typeof(Animator)).GetComponent<Animator>());
+        var pivot = Parts.Child("Pivot", spidyObj.transform, typeof(Animator)).GetComponent<Animator>();
+        Parts.Field(spidy, "_pivotAnimator", pivot);
+        // Where Spidy stands, as the jump clip shows it.
+        var pose = Parts.Text("SpidyPose", spidyObj.transform, "at pose 0");
+        EngineHost.OnAnimation(pivot, "Jump", 0, () => pose.text = "at pose " + spidy.CurrentPos());
         Parts.Field(spidy, "_characterAnimator", Parts.Child("Character", spidyObj.transform, typeof(Animator)).GetComponent<Animator>());
         Parts.Field(spidy, "_sfx", Parts.Audio(spidyObj, "Jump", 0.3f));
         Parts.Button("Left", root.transform, spidy.OnLeftClick);
