@@ -207,7 +207,9 @@ public class MenuTests : GameTestBase
         Do("click Promotion");
         Assert.Contains("PromoteSystem: store opened", Log.ToString());
         EngineHost.Run(() => SolveliaPT.PromoteSystem.Instance.RewardCoin(70));
-        Assert.True(Until(() => ServerTransactions().Any(t => t.Source == "SolveliaPT" && t.Amount == 70) && CoinSystem.Instance.Coin >= 70));
+        Assert.True(Until(() => ServerTransactions().Count(t => t.Source == "SolveliaPT" && t.Amount == 70) == 1 && CoinSystem.Instance.Coin == 70));
+        EngineHost.RunSeconds(1);
+        Assert.Equal(70, CoinSystem.Instance.Coin);
     }
 
     [Fact]

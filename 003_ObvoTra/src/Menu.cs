@@ -164,6 +164,7 @@ public class Menu : SceneController
     private void OnDestroy()
     {
         FetchGifts.OnCollected -= FetchGifts_OnCollected;
+        SolveliaPT.PromoteSystem.Instance.OnRewardCoin -= Instance_OnRewardCoin;
         _refrence = null;
     }
 

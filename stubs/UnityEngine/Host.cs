@@ -46,8 +46,10 @@ namespace UnityEngine
         {
             using (Enter())
             {
-                foreach (var g in objects.Where(g => !g.destroyed && g._transform._parent == null).ToList())
-                    try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); }
+                // Objects that an OnDestroy creates are destroyed in the next pass.
+                for (int pass = 0; pass < 3; pass++)
+                    foreach (var g in objects.Where(g => !g.destroyed && g._transform._parent == null).ToList())
+                        try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); }
             }
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear();
             sceneBuilders.Clear(); loadedScenes.Clear(); sceneOps.Clear(); timers.Clear(); animationEvents.Clear(); requests.Clear();
