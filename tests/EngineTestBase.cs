@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +23,20 @@ public abstract class EngineTestBase : IDisposable
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         EngineHost.Out = Log;
         NewRun();
+    }
+
+    /// <summary>The server stand-in, in-process on a free port, shared by the tests that play against it.</summary>
+    protected static string ServerUrl => server.Value;
+    static readonly Lazy<string> server = new Lazy<string>(() => { var url = FreeUrl(); ServerApp.Start(url.TrimEnd('/')); return url; });
+
+    /// <summary>An address on this machine where nothing listens yet.</summary>
+    protected static string FreeUrl()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return "http://127.0.0.1:" + port + "/";
     }
 
     /// <summary>Starts the game again on the same data folder: prefs are read back from their file.</summary>

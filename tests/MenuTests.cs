@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using GameServer;
 using UnityEngine;
@@ -16,18 +14,6 @@ using Xunit;
 /// </summary>
 public abstract class GameTestBase : EngineTestBase
 {
-    static readonly string ServerUrl = StartServer();
-
-    static string StartServer()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        ServerApp.Start(url);
-        return url + "/";
-    }
-
     protected GameTestBase()
     {
         Environment.SetEnvironmentVariable("OBVOTRA_SERVER_URL", ServerUrl);

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using GameServer;
 using ObvoTra;
 using UnityEngine;
 using Xunit;
@@ -15,19 +12,7 @@ using Friends = System.Collections.Generic.List<ZalteMex.Responses.SocialRelGetF
 /// <summary>The ObvoTra client's calls, made from the game's start against the server stand-in in-process.</summary>
 public class SdkTests : EngineTestBase
 {
-    static readonly string Url = StartServer();
-
-    static string StartServer()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        ServerApp.Start(url);
-        return url + "/";
-    }
-
-    public SdkTests() => Environment.SetEnvironmentVariable("OBVOTRA_SERVER_URL", Url);
+    public SdkTests() => Environment.SetEnvironmentVariable("OBVOTRA_SERVER_URL", ServerUrl);
 
     /// <summary>Starts the game as that player (its own data folder, so its own device) until the session is connected.</summary>
     string Player(string name)
@@ -161,8 +146,8 @@ public class SdkTests : EngineTestBase
         Assert.True(Call<bool>(d => Shop.Instance.Load(() => d(true))));
         Assert.All(Shop.Instance.CoinPacks, p => Assert.Equal(CurrencyPack.CurrencyType.Coin, p.ValueType));
         Assert.Equal((2, 250, 0.2f), XpLevels.GetLevel(130));
-        Assert.Equal(DateTime.UtcNow, Call<DateTime>(d => HttpClient.Get<DateTime>(Url + "time/getTime").ContinueWith(t => d(t.Result))), TimeSpan.FromMinutes(1));
-        var answer = Call<Dictionary<string, string>>(d => HttpClient.Post<Dictionary<string, string>>(Url + "validation/cafe",
+        Assert.Equal(DateTime.UtcNow, Call<DateTime>(d => HttpClient.Get<DateTime>(ServerUrl + "time/getTime").ContinueWith(t => d(t.Result))), TimeSpan.FromMinutes(1));
+        var answer = Call<Dictionary<string, string>>(d => HttpClient.Post<Dictionary<string, string>>(ServerUrl + "validation/cafe",
             new ClientExample.Purchase { Token = "unpaid" }).ContinueWith(t => d(t.Result)));
         Assert.Equal("1", answer["purchaseState"]);
     }

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using GameServer;
 using ObvoTra;
@@ -12,11 +10,9 @@ using Xunit;
 /// <summary>The start (issue 4): the Start scene against the server stand-in on a free port.</summary>
 public class StartTests : EngineTestBase
 {
-    static readonly string Url = Serve(FreeUrl());
-
     public StartTests()
     {
-        Environment.SetEnvironmentVariable("OBVOTRA_SERVER_URL", Url);
+        Environment.SetEnvironmentVariable("OBVOTRA_SERVER_URL", ServerUrl);
     }
 
     public override void Dispose()
@@ -24,21 +20,6 @@ public class StartTests : EngineTestBase
         base.Dispose();
         foreach (var v in new[] { "OBVOTRA_SERVER_URL", "OBVOTRA_CHECK_BAN_PHONE", "PLAYFAB_TITLE_DATA", "GA_REMOTE_CONFIGS" })
             Environment.SetEnvironmentVariable(v, null);
-    }
-
-    static string FreeUrl()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return "http://127.0.0.1:" + port + "/";
-    }
-
-    static string Serve(string url)
-    {
-        ServerApp.Start(url.TrimEnd('/'));
-        return url;
     }
 
     static bool Start()
