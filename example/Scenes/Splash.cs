@@ -16,7 +16,7 @@ public static class SplashScenes
         audio.playOnAwake = false;
         var splash = go.AddComponent<SplashScene>();
         splash.MyAudioSource = audio;
-        splash.NextScene = "PrefsClean";
+        splash.NextScene = ExampleScenes.FirstScene;
         var animator = go.AddComponent<Animator>();
         EngineHost.OnAnimation(animator, null, 0, splash.PlayAudio);
         EngineHost.OnAnimation(animator, null, AnimationLength, splash.OnEnd);
