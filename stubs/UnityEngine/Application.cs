@@ -8,12 +8,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace UnityEngine
 {
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -28,8 +27,9 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string version => EngineHost.Version;
-        public static string identifier => EngineHost.Identifier;
+        // The player settings' version and package name.
+        public static string version => "1.0";
+        public static string identifier => "com.example.aPoliceStory";
         public static bool isPlaying => !EngineHost.quitRequested;
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability => EngineHost.Reachability;
@@ -81,7 +81,6 @@ namespace UnityEngine
             if (!File.Exists(FilePath)) return d;
             var root = JsonNode.Parse(File.ReadAllText(FilePath)).AsObject();
             foreach (var p in root["int"]?.AsObject() ?? new JsonObject()) d[p.Key] = p.Value.GetValue<int>();
-            foreach (var p in root["float"]?.AsObject() ?? new JsonObject()) d[p.Key] = p.Value.GetValue<float>();
             foreach (var p in root["string"]?.AsObject() ?? new JsonObject()) d[p.Key] = p.Value.GetValue<string>();
             return d;
         }
@@ -89,9 +88,9 @@ namespace UnityEngine
         /// <summary>Writes the prefs file (each change is written at once, as Unity writes them when the app quits).</summary>
         public static void Save()
         {
-            var root = new JsonObject { ["int"] = new JsonObject(), ["float"] = new JsonObject(), ["string"] = new JsonObject() };
+            var root = new JsonObject { ["int"] = new JsonObject(), ["string"] = new JsonObject() };
             foreach (var kv in Values)
-                root[kv.Value is int ? "int" : kv.Value is float ? "float" : "string"][kv.Key] = JsonValue.Create(kv.Value);
+                root[kv.Value is int ? "int" : "string"][kv.Key] = JsonValue.Create(kv.Value);
             File.WriteAllText(FilePath, root.ToJsonString());
         }
 
@@ -100,12 +99,9 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
     }
 
@@ -118,31 +114,20 @@ namespace UnityEngine
             lock (gate) EngineHost.Out.WriteLine(prefix + (message is null ? "Null" : message.ToString()));
         }
         public static void Log(object message) => Write("", message);
-        public static void Log(object message, Object context) => Write("", message);
         public static void LogWarning(object message) => Write("Warning: ", message);
-        public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
-        public static void LogError(object message, Object context) => Write("Error: ", message);
         public static void LogException(Exception exception) =>
             Write("Exception: ", exception.GetType().FullName + ": " + exception.Message + Environment.NewLine +
                 string.Join(Environment.NewLine, (exception.StackTrace ?? "").Split('\n').Where(l => !l.Contains(" System.Reflection.")).Take(4).Select(l => l.TrimEnd())));
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323
-    }
+    // The keys that the scripts read.
+    public enum KeyCode { M = 109, X = 120, Z = 122, UpArrow = 273, DownArrow, RightArrow, LeftArrow, RightControl = 305, LeftAlt = 308 }
 
     public static class Input
     {
         static readonly Dictionary<KeyCode, double> held = new Dictionary<KeyCode, double>();
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 
         /// <summary>The key goes down before the next frame and is held that many seconds of unscaled time (0: one frame).</summary>
         internal static void Press(KeyCode key, float seconds)
@@ -152,14 +137,13 @@ namespace UnityEngine
         }
         internal static void EndFrame()
         {
-            down.Clear(); up.Clear();
-            foreach (var k in held.Where(k => k.Value <= Time.unscaledTime + 1e-5).Select(k => k.Key).ToList()) { held.Remove(k); up.Add(k); }
+            down.Clear();
+            foreach (var k in held.Where(k => k.Value <= Time.unscaledTime + 1e-5).Select(k => k.Key).ToList()) held.Remove(k);
         }
-        internal static void Clear() { held.Clear(); down.Clear(); up.Clear(); }
+        internal static void Clear() { held.Clear(); down.Clear(); }
 
         public static bool GetKey(KeyCode key) => held.ContainsKey(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
     }
 
     /// <summary>An orthographic camera looking down +z; the view is orthographicSize high (half) and Screen's aspect wide.</summary>
@@ -188,16 +172,13 @@ namespace UnityEngine
     /// <summary>Unity's JSON: the public and [SerializeField] fields (not properties) of the object.</summary>
     public static class JsonUtility
     {
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) =>
-            obj == null ? "" : Write(obj, obj.GetType()).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint });
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
+        public static string ToJson(object obj) => obj == null ? "" : Write(obj, obj.GetType()).ToJsonString();
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            var o = Activator.CreateInstance(type, true);
+            if (string.IsNullOrEmpty(json)) return default;
+            var o = Activator.CreateInstance(typeof(T), true);
             Fill(o, JsonNode.Parse(json) as JsonObject);
-            return o;
+            return (T)o;
         }
 
         static IEnumerable<FieldInfo> Fields(Type t) => t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
@@ -211,7 +192,6 @@ namespace UnityEngine
             if (v is bool b) return JsonValue.Create(b);
             if (v is float || v is double) return JsonValue.Create(Convert.ToDouble(v, CultureInfo.InvariantCulture));
             if (t.IsPrimitive) return JsonValue.Create(Convert.ToInt64(v, CultureInfo.InvariantCulture));
-            if (v is Object uo) return new JsonObject { ["instanceID"] = uo.GetInstanceID() };
             if (v is IList list)
             {
                 var a = new JsonArray();
@@ -246,7 +226,6 @@ namespace UnityEngine
                 foreach (var x in items) l.Add(x);
                 return l;
             }
-            if (typeof(Object).IsAssignableFrom(t)) return null;
             var o = Activator.CreateInstance(t, true);
             Fill(o, n as JsonObject);
             return o;

@@ -22,10 +22,6 @@ namespace UnityEngine
 
         /// <summary>Where Debug.Log and the engine's messages print; the console unless Play is given another writer.</summary>
         public static TextWriter Out { get; set; } = Console.Out;
-        /// <summary>Application.version (the player settings' version).</summary>
-        public static string Version { get; set; } = "1.0";
-        /// <summary>Application.identifier (the package name).</summary>
-        public static string Identifier { get; set; } = "com.example.aPoliceStory";
         /// <summary>Application.internetReachability.</summary>
         public static NetworkReachability Reachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
@@ -55,10 +51,10 @@ namespace UnityEngine
             sceneBuilders.Clear(); loadedScenes.Clear(); sceneOps.Clear(); timers.Clear(); animationEvents.Clear(); requests.Clear();
             loadedScenes.Add(ddolScene);
             activeScene = null; buildScene = null; suspended = 0;
-            time = unscaledTime = 0; Time.frameCount = 0; Time.timeScale = 1; Time.deltaTime = Time.unscaledDeltaTime = 0;
+            time = unscaledTime = 0; Time.timeScale = 1; Time.deltaTime = Time.unscaledDeltaTime = 0;
             Input.Clear(); Physics2D.Clear(); context.Clear();
             quitRequested = false; inPlay = false;
-            Version = "1.0"; Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             PlayerPrefs.Reload();
         }
 
@@ -94,7 +90,6 @@ namespace UnityEngine
         static IDisposable Enter()
         {
             var previous = SynchronizationContext.Current;
-            context.mainThread = Thread.CurrentThread.ManagedThreadId;
             SynchronizationContext.SetSynchronizationContext(context);
             return new Restore(previous);
         }
@@ -126,7 +121,7 @@ namespace UnityEngine
                     var text = parts.Length > 2 ? parts[2] : "";
                     var field = Visible<InputField>().FirstOrDefault(f => f.name == arg && f.interactable);
                     var slider = Visible<Slider>().FirstOrDefault(f => f.name == arg && f.interactable);
-                    if (field != null) { field.text = text; field.onEndEdit.Invoke(field.text); }
+                    if (field != null) field.text = text;
                     else if (slider != null && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var v)) slider.value = v;
                     else output.WriteLine($"no input field {arg}");
                     break;

@@ -22,19 +22,18 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         static readonly List<SceneData> loadedScenes = new List<SceneData>();
         static readonly List<(string, LoadSceneMode)> sceneOps = new List<(string, LoadSceneMode)>();
-        static readonly SceneData ddolScene = new SceneData { name = "DontDestroyOnLoad", handle = -1, loaded = true };
+        static readonly SceneData ddolScene = new SceneData { name = "DontDestroyOnLoad" };
         static SceneData activeScene, buildScene;
-        static int suspended, nextOrder, nextHandle;
+        static int suspended;
         static double time, unscaledTime;
         internal static readonly EngineContext context = new EngineContext();
 
-        internal sealed class InvokeTimer { public MonoBehaviour owner; public string method; public double at; public float repeat; }
-        internal sealed class SceneData { public string name; public int handle; public bool loaded; }
+        internal sealed class InvokeTimer { public MonoBehaviour owner; public string method; public double at; }
+        internal sealed class SceneData { public string name; }
 
         // ---- registry ----
         internal static void Register(GameObject g)
         {
-            g.order = nextOrder++;
             g._scene = new Scene(SceneForNew());
             objects.Add(g);
         }
@@ -42,12 +41,12 @@ namespace UnityEngine
         internal static SceneData SceneForNew() => buildScene ?? activeScene ?? NewUntitled();
         static SceneData NewUntitled()
         {
-            activeScene = new SceneData { name = "", handle = ++nextHandle, loaded = true };
+            activeScene = new SceneData { name = "" };
             loadedScenes.Add(activeScene);
             return activeScene;
         }
 
-        /// <summary>Every live GameObject in hierarchy order: loaded scenes, then DontDestroyOnLoad, then prefabs.</summary>
+        /// <summary>Every live GameObject in hierarchy order: loaded scenes, then DontDestroyOnLoad.</summary>
         public static IEnumerable<GameObject> LiveObjects()
         {
             var order = loadedScenes.Where(s => s != ddolScene).Append(ddolScene).ToList();
@@ -55,8 +54,6 @@ namespace UnityEngine
             foreach (var s in order)
                 foreach (var r in roots.Where(r => !r.isPrefab && r._scene.data == s))
                     foreach (var g in Tree(r, true)) yield return g;
-            foreach (var r in roots.Where(r => r.isPrefab))
-                foreach (var g in Tree(r, true)) yield return g;
         }
 
         internal static IEnumerable<GameObject> Tree(GameObject g, bool includeInactive)
@@ -175,11 +172,7 @@ namespace UnityEngine
                 Finish(c);
                 c.gameObject.components.Remove(c);
             }
-            else
-            {
-                if (obj is ScriptableObject) { Message(obj, "OnDisable", null); Message(obj, "OnDestroy", null); }
-                obj.destroyed = true;
-            }
+            else obj.destroyed = true;
         }
 
         static void Finish(Component c)
@@ -198,16 +191,10 @@ namespace UnityEngine
         }
 
         // ---- Instantiate ----
-        internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (ReferenceEquals(original, null) || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
-            var src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                var copy = (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            var src = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             GameObject clone;
             suspended++;
@@ -222,8 +209,6 @@ namespace UnityEngine
                 clone._scene = new Scene(SceneForNew());
                 var t = clone._transform;
                 if (parent != null) { t._parent = parent; parent.children.Add(t); }
-                if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
-                else if (parent != null && worldStays) { t.position = src._transform.position; t.rotation = src._transform.rotation; }
             }
             finally { suspended--; }
             Refresh(clone);
@@ -317,7 +302,7 @@ namespace UnityEngine
         {
             if (mode == LoadSceneMode.Single)
                 foreach (var s in loadedScenes.Where(s => s != ddolScene).ToList()) UnloadNow(s);
-            var sd = new SceneData { name = name, handle = ++nextHandle, loaded = true };
+            var sd = new SceneData { name = name };
             if (inPlay) Out.WriteLine($"[scene {name}]");
             loadedScenes.Add(sd);
             if (mode == LoadSceneMode.Single || activeScene == null) activeScene = sd;
@@ -331,7 +316,6 @@ namespace UnityEngine
         static void UnloadNow(SceneData sd)
         {
             foreach (var r in objects.Where(g => !g.destroyed && !g.isPrefab && g._transform._parent == null && g._scene.data == sd).ToList()) DestroyNow(r);
-            sd.loaded = false;
             loadedScenes.Remove(sd);
             if (activeScene == sd) activeScene = loadedScenes.FirstOrDefault(s => s != ddolScene);
         }
@@ -379,7 +363,6 @@ namespace UnityEngine
                 case WaitForSeconds _: return time >= co.waitUntil - 1e-5;
                 case Coroutine c: return c.done;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction cy: return !cy.keepWaiting;
                 default: return true;
             }
         }
@@ -390,10 +373,10 @@ namespace UnityEngine
                 if (!co.done && Ready(co)) Advance(co);
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co, IEnumerator routine)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co)
         {
-            foreach (var c in coroutines.Where(c => c.owner == owner && (c == co || (routine != null && c.stack.Contains(routine)))).ToList())
-            { c.done = true; coroutines.Remove(c); }
+            if (co == null || co.owner != owner) return;
+            co.done = true; coroutines.Remove(co);
         }
 
         internal static void StopCoroutines(MonoBehaviour owner)
@@ -401,20 +384,18 @@ namespace UnityEngine
             foreach (var c in coroutines.Where(c => c.owner == owner).ToList()) { c.done = true; coroutines.Remove(c); }
         }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string method, float delay)
         {
             if (Method(owner.GetType(), method, out _) == null) { Debug.LogError($"Trying to Invoke method: {owner.GetType().Name}.{method} couldn't be called."); return; }
-            invokes.Add(new InvokeTimer { owner = owner, method = method, at = time + delay, repeat = repeat });
+            invokes.Add(new InvokeTimer { owner = owner, method = method, at = time + delay });
         }
-        internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => invokes.Any(i => i.owner == owner && (method == null || i.method == method));
+        internal static void CancelInvoke(MonoBehaviour owner, string method) => invokes.RemoveAll(i => i.owner == owner && i.method == method);
 
         static void RunInvokes()
         {
             foreach (var i in invokes.Where(i => i.at <= time + 1e-5).ToList())
             {
-                if (!invokes.Contains(i)) continue;
-                if (i.repeat > 0) i.at += i.repeat; else invokes.Remove(i);
+                if (!invokes.Remove(i)) continue;
                 if (!i.owner.destroyed) Message(i.owner, i.method, null);
             }
         }
@@ -432,7 +413,6 @@ namespace UnityEngine
             Time.deltaTime = dt * Time.timeScale;
             unscaledTime += dt;
             time += Time.deltaTime;
-            Time.frameCount++;
             Physics2D.Simulate();
             foreach (var m in behaviours.ToList())
                 if (m.running && !m.started) { m.started = true; Message(m, "Start", null); }
@@ -458,7 +438,6 @@ namespace UnityEngine
         public static float time => EngineHost.Time_time;
         public static float unscaledTime => EngineHost.Time_unscaled;
         public static float realtimeSinceStartup => EngineHost.Time_unscaled;
-        public static int frameCount { get; internal set; }
     }
 
     public class YieldInstruction { }
@@ -474,22 +453,13 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1 : 0;
     }
 
     /// <summary>The main thread's SynchronizationContext: posted continuations run in the frame loop.</summary>
     internal sealed class EngineContext : SynchronizationContext
     {
         readonly ConcurrentQueue<(SendOrPostCallback, object)> queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
-        internal int mainThread;
         public override void Post(SendOrPostCallback d, object state) => queue.Enqueue((d, state));
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (Thread.CurrentThread.ManagedThreadId == mainThread) { d(state); return; }
-            using var done = new ManualResetEventSlim();
-            Post(s => { try { d(s); } finally { done.Set(); } }, state);
-            done.Wait();
-        }
         public override SynchronizationContext CreateCopy() => this;
         internal void Pump()
         {
@@ -511,12 +481,6 @@ namespace UnityEngine.SceneManagement
         internal readonly EngineHost.SceneData data;
         internal Scene(EngineHost.SceneData data) { this.data = data; }
         public string name => data?.name;
-        public int handle => data?.handle ?? 0;
-        public bool IsValid() => data != null;
-        public static bool operator ==(Scene a, Scene b) => a.data == b.data;
-        public static bool operator !=(Scene a, Scene b) => a.data != b.data;
-        public override bool Equals(object o) => o is Scene s && s.data == data;
-        public override int GetHashCode() => handle;
     }
 
     public static class SceneManager

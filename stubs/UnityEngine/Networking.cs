@@ -32,7 +32,6 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
     }
 
@@ -40,8 +39,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly UnityWebRequest request;
-        public WWW(string url) { this.url = url; request = UnityWebRequest.Get(url); request.SendWebRequest(); }
-        public string url { get; }
+        public WWW(string url) { request = UnityWebRequest.Get(url); request.SendWebRequest(); }
         public bool isDone => request.isDone;
         public override bool keepWaiting => !isDone;
         public string error => !isDone || request.result == UnityWebRequest.Result.Success ? null
@@ -53,33 +51,28 @@ namespace UnityEngine
 
 namespace UnityEngine.Networking
 {
-    public class UploadHandler : IDisposable
+    public class UploadHandler
     {
         public byte[] data { get; protected set; }
         internal string contentType;
-        public void Dispose() { }
     }
     public sealed class UploadHandlerRaw : UploadHandler
     {
         public UploadHandlerRaw(byte[] data) { this.data = data; }
     }
 
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         public byte[] data { get; internal set; }
         public string text => data == null ? "" : Encoding.UTF8.GetString(data);
-        public void Dispose() { }
     }
     public sealed class DownloadHandlerBuffer : DownloadHandler { }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
         public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT";
 
         readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
@@ -122,7 +115,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             var msg = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), url);
             if (uploadHandler?.data != null)
             {

@@ -14,11 +14,8 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("") { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
-        public override string ToString() => text;
     }
 
     public class Sprite : Object
@@ -75,18 +72,15 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         [SerializeField] bool m_IsTrigger;
-        [SerializeField] Vector2 m_Offset;
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
-        public Vector2 offset { get => m_Offset; set => m_Offset = value; }
-        public virtual Bounds bounds => new Bounds(Center, Vector3.zero);
-        internal Vector3 Center { get { var s = transform.lossyScale; return transform.position + new Vector3(m_Offset.x * s.x, m_Offset.y * s.y, 0); } }
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public sealed class BoxCollider2D : Collider2D
     {
         [SerializeField] Vector2 m_Size = new Vector2(1, 1);
         public Vector2 size { get => m_Size; set => m_Size = value; }
-        public override Bounds bounds { get { var s = transform.lossyScale; return new Bounds(Center, new Vector3(Math.Abs(m_Size.x * s.x), Math.Abs(m_Size.y * s.y), 0)); } }
+        public override Bounds bounds { get { var s = transform.lossyScale; return new Bounds(transform.position, new Vector3(Math.Abs(m_Size.x * s.x), Math.Abs(m_Size.y * s.y), 0)); } }
     }
 
     /// <summary>Trigger contacts between box colliders, tested each frame before Update.</summary>
@@ -114,7 +108,7 @@ namespace UnityEngine
             foreach (var p in now)
             {
                 bool entered = contacts.Add(p);
-                Send(p.Item1, p.Item2, entered ? "OnTriggerEnter2D" : "OnTriggerStay2D");
+                if (entered) Send(p.Item1, p.Item2, "OnTriggerEnter2D");
             }
         }
 
@@ -131,7 +125,6 @@ namespace UnityEngine
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public float speed { get; set; } = 1;
 
         public void SetTrigger(string name) { parameters[name] = true; EngineHost.AnimationStarted(this, name); }
         public void SetBool(string name, bool value)
@@ -142,8 +135,6 @@ namespace UnityEngine
         }
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public void SetFloat(string name, float value) => parameters[name] = value;
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0) => EngineHost.AnimationStarted(this, stateName);
 
         internal override void EngineEnable() => EngineHost.AnimationStarted(this, null);
     }
@@ -159,15 +150,11 @@ namespace UnityEngine
     public sealed class AudioSource : Behaviour
     {
         [SerializeField] AudioClip m_Clip;
-        [SerializeField] float m_Volume = 1;
-        [SerializeField] bool m_Loop, m_Mute, m_PlayOnAwake = true;
+        [SerializeField] bool m_PlayOnAwake = true;
         float endsAt = -1;
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
-        public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
-        public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-        public bool isPlaying => endsAt >= 0 && Live && (m_Loop || Time.unscaledTime < endsAt - 1e-5f);
+        public bool isPlaying => endsAt >= 0 && Live && Time.unscaledTime < endsAt - 1e-5f;
 
         bool Live => enabled && gameObject.activeInHierarchy;
 
@@ -175,11 +162,11 @@ namespace UnityEngine
         {
             if (m_Clip == null || !Live) return;
             endsAt = Time.unscaledTime + m_Clip.length;
-            Debug.Log($"Audio: {m_Clip.name}{(m_Mute ? " (muted)" : "")}");
+            Debug.Log($"Audio: {m_Clip.name}");
         }
         public void PlayOneShot(AudioClip c, float volumeScale = 1)
         {
-            if (c != null && Live) Debug.Log($"Audio: {c.name}{(m_Mute ? " (muted)" : "")}");
+            if (c != null && Live) Debug.Log($"Audio: {c.name}");
         }
         public void Stop() => endsAt = -1;
 
