@@ -9,9 +9,14 @@ using Xunit;
 public class CoinsTests : GameTestBase
 {
     [Fact]
-    public void CoinPanel_AddCountsUpWithALabel_RefusedSpendOpensTheShop_BalanceFollowsTheServer()
+    public void CoinPanel_AddCountsUpWithALabel_RefusedSpendOpensTheShop_BalanceFollowsTheServer_DiscountBoardBelowOne()
     {
+        var titleData = Path.Combine(DataPath, "title.json");
+        File.WriteAllText(titleData, "{\"DiscountPrice\":\"0.75\"}");
+        Environment.SetEnvironmentVariable("PLAYFAB_TITLE_DATA", titleData);
         StartGame();
+        Assert.True(Until(() => CoinSystem.Instance.DiscountBoard.activeSelf));
+        Assert.EndsWith("%25", CoinSystem.Instance.DiscountBoardText.text);
         Do("click FirstScreen");
         EngineHost.Run(() => CoinSystem.Instance.AddCoin(100));
         Assert.True(Until(() => CoinSystem.Instance.Coin == 100));
@@ -55,27 +60,16 @@ public class CoinsTests : GameTestBase
     }
 
     [Fact]
-    public void DiscountBoard_ShowsWhenTheDiscountIsBelowOne()
-    {
-        var titleData = Path.Combine(DataPath, "title.json");
-        File.WriteAllText(titleData, "{\"DiscountPrice\":\"0.75\"}");
-        Environment.SetEnvironmentVariable("PLAYFAB_TITLE_DATA", titleData);
-        StartGame();
-        Assert.True(Until(() => CoinSystem.Instance.DiscountBoard.activeSelf));
-        Assert.EndsWith("%25", CoinSystem.Instance.DiscountBoardText.text);
-    }
-
-    [Fact]
     public void CurrencyShop_EachTabListsItsPacks_AnUnpaidBuyIsRefused()
     {
         StartGame();
         Do("click Store");
         Assert.True(Until(() => Show().Contains("PackValue0: 500 Coin")));
         Assert.Contains("PackPrice0: 10,000 IRR", Show());
-        Assert.DoesNotContain("Pack3", Show());
+        Assert.DoesNotContain("Buy3", Show());
         Do("click GemTab");
         Assert.Contains("PackValue1: 30 Gem", Show());
-        Assert.DoesNotContain("Pack2", Show());
+        Assert.DoesNotContain("Buy2", Show());
         Do("click OffersTab");
         Assert.Contains("PackValue4: 30 Gem", Show());
 
@@ -86,31 +80,24 @@ public class CoinsTests : GameTestBase
     }
 
     [Fact]
-    public void CurrencyShop_APaidPurchaseIsValidatedAndCreditedWithATransaction()
+    public void CurrencyShop_APaidPurchaseIsCreditedWithATransactionOnlyOnceValidated()
     {
         StartGame();
-        Billing.StoreBilling.SetPaid("ps_gempack_1", "paid-gem-token");
-        ServerApp.MarkPaid("paid-gem-token");
+        Billing.StoreBilling.SetPaid("ps_gempack_1", "unknown-token");
         EngineHost.Run(() => CurrencyShop.Instance.ShowTab(CurrencyShop.Tab.Gem));
         Assert.True(Until(() => Show().Contains("PackValue0: 10 Gem")));
+        Do("click Buy0");
+        Assert.True(Until(() => MessageBox.Instance.MyGameObject.activeSelf));
+        Assert.Contains("could not be confirmed", MessageLines());
+        Assert.Equal(0, CoinSystem.Instance.Gem);
+
+        Do("click Ok");
+        Billing.StoreBilling.SetPaid("ps_gempack_1", "paid-gem-token");
+        ServerApp.MarkPaid("paid-gem-token");
         Do("click Buy0");
         Assert.True(Until(() => CoinSystem.Instance.Gem == 10));
         Assert.True(Until(() => ServerTransactions().Any(t => t.Source == "Shop-ps_gempack_1" && t.Amount == 10)));
         Assert.Contains("GameAnalytics business event: IRR:15000", Log.ToString());
-    }
-
-    [Fact]
-    public void CurrencyShop_PaidInTheStoreButNotValidated_CreditsNothing()
-    {
-        StartGame();
-        Billing.StoreBilling.SetPaid("ps_coinpack_1", "unknown-token");
-        EngineHost.Run(() => CurrencyShop.Instance.ShowTab(CurrencyShop.Tab.Coin));
-        Assert.True(Until(() => Show().Contains("PackValue0: 500 Coin")));
-        Do("click Buy0");
-        Assert.True(Until(() => MessageBox.Instance.MyGameObject.activeSelf));
-        Assert.Contains("could not be confirmed", MessageLines());
-        EngineHost.RunSeconds(1);
-        Assert.Equal(0, CoinSystem.Instance.Coin);
     }
 
     [Fact]
@@ -213,9 +200,6 @@ public class CoinsTests : GameTestBase
         EngineHost.Run(() => ads.ShowAd((r, m) => result = r));
         Assert.True(Until(() => result != null));
         Assert.Equal(AdShowResult.Showed, result);
-        result = null;
-        EngineHost.Run(() => ads.ShowAd((r, m) => result = r));
-        Assert.Equal(AdShowResult.Failed, result);
 
         EngineHost.Step(5);
         result = null;

@@ -161,8 +161,9 @@ public class MenuTests : GameTestBase
     [InlineData(100000, 1000)]
     public void OfflineIncome_HalfRateUnderTenMinutes_CappedAtMaxInCome(int minutesAway, int income)
     {
-        PlayerPrefs.SetInt("OWLs", (int)(DateTime.Now.Ticks / TimeSpan.TicksPerMinute) - minutesAway);
         EngineHost.LoadScene("Start");
+        // Set just before OfflineWorker.Start reads it, so that no minute turns in between.
+        PlayerPrefs.SetInt("OWLs", (int)(DateTime.Now.Ticks / TimeSpan.TicksPerMinute) - minutesAway);
         EngineHost.Step();
         Assert.Equal(income, OfflineWorker.Instance.Coin);
     }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's music and its click sound.
+/// The click sound of the game's buttons.
 /// </summary>
 public class MainMusic : MonoBehaviour
 {

@@ -9,7 +9,6 @@ namespace Billing
 {
     public class PurchaseResult
     {
-        public string Sku;
         public bool Paid;
         /// <summary>The store's purchase token; null when unpaid.</summary>
         public string Token;
@@ -28,8 +27,8 @@ namespace Billing
             lock (_paid)
                 paid = _paid.Remove(sku, out token);
             var result = paid
-                ? new PurchaseResult { Sku = sku, Paid = true, Token = token ?? Guid.NewGuid().ToString("N"), Message = "Paid" }
-                : new PurchaseResult { Sku = sku, Paid = false, Message = "Not paid" };
+                ? new PurchaseResult { Paid = true, Token = token ?? Guid.NewGuid().ToString("N"), Message = "Paid" }
+                : new PurchaseResult { Paid = false, Message = "Not paid" };
             StaticCoroutine.Later(() => onResult?.Invoke(result));
         }
 

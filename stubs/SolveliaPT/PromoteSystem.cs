@@ -1,6 +1,6 @@
 // Stands in for the SolveliaPT promotion service: it becomes ready a second after it is first
-// used, shows a banner and a store (printed), and raises OnRewardCoin when the host or a test
-// calls RewardCoin (in the service, when a promoted offer pays out).
+// used, shows a banner and a store (printed), and raises OnRewardCoin when a test calls RewardCoin
+// (in the service, when a promoted offer pays out).
 using System;
 using Proyecto26;
 using UnityEngine;
