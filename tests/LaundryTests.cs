@@ -68,6 +68,8 @@ public class LaundryTests : EngineTestBase
         Assert.Equal(pay.ToString(), Coins);
         Assert.NotEmpty(shirt.laundryActionsTypes);
         Assert.Equal(ItemType.none, shirt.Type);
+        Assert.True(shirt.gameObject.activeSelf);
+        Assert.Null(GameObject.Find("ShirtBubble"));
     }
 
     [Fact]
@@ -107,6 +109,7 @@ public class LaundryTests : EngineTestBase
         Assert.Contains("Tutorial: Take the next order", Show());
         GoTo(4);
         Interact();
+        Assert.Contains("Tutorial: Take the next order", Show());
         Assert.Equal(ItemType.type3, item.Type);
         GoTo(12);
         Interact();
@@ -146,7 +149,10 @@ public class LaundryTests : EngineTestBase
         marks[2].type = LaundryActionType.none;
 
         GoTo(12);
-        Interact(1.5f);
+        Interact();
+        GoTo(14);
+        Assert.InRange(PlayerAt.position.x, 11.5f, 12.5f);
+        EngineHost.RunSeconds(1);
         Assert.Equal(2, shirt.laundryActionsTypes.Count);
         GoTo(8);
         Interact(1.5f);

@@ -3,7 +3,6 @@
 /// </summary>
 public enum AudioDialogueType
 {
-    none,
     order,
     station,
     deliver

@@ -51,7 +51,6 @@ public class TutManager : MonoBehaviour
         {
             tutText.gameObject.SetActive(false);
             PlayerPrefs.SetInt(sceneName, 1);
-            PlayerPrefs.Save();
             return;
         }
         ShowNextText();
