@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps the story's place, the episode and the checkpoint that plays next, on the device between runs.
+/// Keeps the story's place: the checkpoint of the episode that plays next, on the device between runs.
 /// </summary>
 public class StoryData : MonoBehaviour
 {

@@ -45,7 +45,6 @@ public static class MG_CafenetScene
         var dog = button.gameObject.AddComponent<Minigame_Dog_Button>();
         button.onClick.AddListener(dog.OnClick);
         Parts.Field(dog, "_button", button);
-        Parts.Field(dog, "_timeFill", Parts.Child(name + "Time", button.transform, typeof(Image)).GetComponent<Image>());
         return new MG_Cafenet.Move { Name = name, Button = dog, MoveType = type };
     }
 }

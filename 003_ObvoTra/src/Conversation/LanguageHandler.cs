@@ -25,7 +25,6 @@ namespace LanguageHandler
         public Language CurrentLanguage
         {
             get { return (Language)UserData.GetInt("Language", (int)Language.Persian); }
-            set { UserData.SetInt("Language", (int)value); }
         }
     }
 }

@@ -41,10 +41,10 @@ namespace EltaRen.Story
 
         private void Start()
         {
-            Play();
+            play();
         }
 
-        public void Play()
+        void play()
         {
             _playing = StoryData.Instance.CheckPoint;
             if (_playing >= _checkPoints.Length)
@@ -85,7 +85,7 @@ namespace EltaRen.Story
                     StoryData.Instance.ReachCheckPoint(false);
                 }
             }
-            Play();
+            play();
         }
     }
 }
