@@ -10,9 +10,9 @@ using UnityEngine;
 
 namespace GameAnalyticsSDK
 {
-    public enum GAResourceFlowType { Undefined, Source, Sink }
+    public enum GAResourceFlowType { Source, Sink }
 
-    public enum GAProgressionStatus { Undefined, Start, Fail }
+    public enum GAProgressionStatus { Start, Fail }
 
     public enum GAAdAction { Undefined, FailedShow, RewardReceived, Request }
 

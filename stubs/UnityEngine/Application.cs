@@ -161,12 +161,6 @@ namespace UnityEngine
             float h = m_OrthographicSize, w = h * aspect;
             return new Vector3((local.x / w + 1) * 0.5f * Screen.width, (local.y / h + 1) * 0.5f * Screen.height, local.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            float h = m_OrthographicSize, w = h * aspect;
-            var local = new Vector3((s.x / Screen.width * 2 - 1) * w, (s.y / Screen.height * 2 - 1) * h, s.z);
-            return transform.position + transform.rotation * local;
-        }
     }
 
     /// <summary>Unity's JSON: the public and [SerializeField] fields (not properties) of the object.</summary>

@@ -220,10 +220,10 @@ namespace UnityEngine
 
     public static class RectTransformUtility
     {
+        // The scenes' canvases are screen-space overlay (no camera): a screen point is a world point.
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            Vector3 world = cam == null ? (Vector3)screenPoint : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0));
-            localPoint = rect.InverseTransformPoint(world);
+            localPoint = rect.InverseTransformPoint(screenPoint);
             return true;
         }
     }

@@ -35,7 +35,6 @@ namespace ObvoTra
         {
             var values = read();
             values[key] = value;
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(values));
         }
     }
