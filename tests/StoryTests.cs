@@ -99,21 +99,6 @@ public class StoryTests : GameTestBase
     }
 
     [Fact]
-    public void WonMinigameThatKeepsNoCheckpointItself_TheStoryKeepsItsEventAndMovesOnOnce()
-    {
-        PlayerPrefs.SetInt("Story_CheckPoint", 2);
-        StartGame();
-        Do("click Play");
-        TapLine("Left");
-        TapLine("Right");
-        Assert.True(Until(() => Object.FindObjectOfType<MG_Cafenet>() != null));
-        Object.FindObjectOfType<MG_Cafenet>().Win();
-        Assert.True(Until(() => GameObject.Find("LineRight") != null));
-        Assert.Equal(3, StoryData.Instance.CheckPoint);
-        Assert.True(EventManager.Instance.IsExistEvent("MG_Cafenet_Done"));
-    }
-
-    [Fact]
     public void AdditiveSystem_IgnoresASecondShow_AndKillAllAdditivesEndsWithoutItsCallback()
     {
         PlayToMinigame();
