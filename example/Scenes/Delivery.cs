@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -40,12 +39,7 @@ public static class Delivery
     {
         for (int i = 0; i < fields.Length; i += 2)
         {
-            var name = (string)fields[i];
-            FieldInfo f = null;
-            for (var t = target.GetType(); f == null && t != null; t = t.BaseType)
-                f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f == null) throw new MissingFieldException(target.GetType().Name, name);
-            f.SetValue(target, fields[i + 1]);
+            SceneParts.Set(target, (string)fields[i], fields[i + 1]);
         }
         return target;
     }

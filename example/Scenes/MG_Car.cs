@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -18,9 +17,9 @@ public static class MG_CarScene
         game.MyGameObject = root;
         var cam = Parts.Child("MG_Car Camera", root.transform, typeof(Camera), typeof(Animator));
         game.MyCamera = cam.GetComponent<Camera>();
-        Parts.Field(cam.AddComponent<MG_Car_Cam>(), "_animator", cam.GetComponent<Animator>());
-        Parts.Field(game, "SuccesEvent", "MG_Car_Done");
-        Parts.Field(game, "ReachCheckPoint", true);
+        SceneParts.Set(cam.AddComponent<MG_Car_Cam>(), "_animator", cam.GetComponent<Animator>());
+        SceneParts.Set(game, "SuccesEvent", "MG_Car_Done");
+        SceneParts.Set(game, "ReachCheckPoint", true);
         game.SaveName = "MG_Car";
 
         var spidyObj = Parts.Child("Spidy", root.transform);
@@ -32,15 +31,15 @@ public static class MG_CarScene
             poses[i].position = new Vector3(-3 + 2 * i, 1, 0);
         }
         spidyObj.transform.position = poses[0].position;
-        Parts.Field(spidy, "_transform", spidyObj.transform);
-        Parts.Field(spidy, "_poses", poses);
+        SceneParts.Set(spidy, "_transform", spidyObj.transform);
+        SceneParts.Set(spidy, "_poses", poses);
         var pivot = Parts.Child("Pivot", spidyObj.transform, typeof(Animator)).GetComponent<Animator>();
-        Parts.Field(spidy, "_pivotAnimator", pivot);
+        SceneParts.Set(spidy, "_pivotAnimator", pivot);
         // Where Spidy stands, as the jump clip shows it.
         var pose = Parts.Text("SpidyPose", spidyObj.transform, "at pose 0");
         EngineHost.OnAnimation(pivot, "Jump", 0, () => pose.text = "at pose " + spidy.CurrentPos());
-        Parts.Field(spidy, "_characterAnimator", Parts.Child("Character", spidyObj.transform, typeof(Animator)).GetComponent<Animator>());
-        Parts.Field(spidy, "_sfx", Parts.Audio(spidyObj, "Jump", 0.3f));
+        SceneParts.Set(spidy, "_characterAnimator", Parts.Child("Character", spidyObj.transform, typeof(Animator)).GetComponent<Animator>());
+        SceneParts.Set(spidy, "_sfx", Parts.Audio(spidyObj, "Jump", 0.3f));
         Parts.Button("Left", root.transform, spidy.OnLeftClick);
         Parts.Button("Right", root.transform, spidy.OnRightClick);
 
@@ -51,24 +50,24 @@ public static class MG_CarScene
         end.position = new Vector3(-20, 0, 0);
         var a = Chunk("Road1", root.transform, 0, end);
         var b = Chunk("Road2", root.transform, 20, end);
-        Parts.Field(a, "_friend", b);
-        Parts.Field(b, "_friend", a);
+        SceneParts.Set(a, "_friend", b);
+        SceneParts.Set(b, "_friend", a);
 
         var car = Parts.Child("Car", root.transform).AddComponent<MG_Car_Car>();
-        Parts.Field(car, "_wheels", new[] { Parts.Child("Wheel1", car.transform).transform, Parts.Child("Wheel2", car.transform).transform });
-        Parts.Field(car, "_rotateSpeed", -360f);
+        SceneParts.Set(car, "_wheels", new[] { Parts.Child("Wheel1", car.transform).transform, Parts.Child("Wheel2", car.transform).transform });
+        SceneParts.Set(car, "_rotateSpeed", -360f);
 
         var tutorial = Parts.Child("Tutorial", root.transform);
         Parts.Text("TutorialText", tutorial.transform, "Left/Right: jump aside when a thief aims at you. Stay by a thief until his bar is full.");
         var turorial = root.AddComponent<MiniGameTurorial>();
-        Parts.Field(turorial, "_obj", tutorial);
+        SceneParts.Set(turorial, "_obj", tutorial);
         Parts.Button("Ok", tutorial.transform, turorial.Ok);
 
         var gameOver = Parts.Child("GameOver", root.transform);
         Parts.Text("GameOverText", gameOver.transform, "Game over");
         Parts.Button("GoOut", gameOver.transform, game.GoOut);
-        Parts.Field(game, "_gameOverObj", gameOver);
-        Parts.Field(game, "_skipGameObj", Parts.Button("Skip", gameOver.transform, game.OnSkipClick).gameObject);
+        SceneParts.Set(game, "_gameOverObj", gameOver);
+        SceneParts.Set(game, "_skipGameObj", Parts.Button("Skip", gameOver.transform, game.OnSkipClick).gameObject);
     }
 
     /// <summary>
@@ -93,9 +92,9 @@ public static class MG_CarScene
         thief._fillImage = thief._fillObj.GetComponent<Image>();
         thief._fillImageAnimator = thief._fillObj.GetComponent<Animator>();
         thief._slider = Parts.Child(name + "Charge", thief._fillObj.transform, typeof(Slider)).GetComponent<Slider>();
-        Parts.Field(thief, "_shotSfx", Parts.Audio(obj, "Shot", 0.5f));
-        Parts.Field(thief, "_animator", obj.GetComponent<Animator>());
-        Parts.Field(thief, "_baseAnimator", Parts.Child(name + "Base", obj.transform, typeof(Animator)).GetComponent<Animator>());
+        SceneParts.Set(thief, "_shotSfx", Parts.Audio(obj, "Shot", 0.5f));
+        SceneParts.Set(thief, "_animator", obj.GetComponent<Animator>());
+        SceneParts.Set(thief, "_baseAnimator", Parts.Child(name + "Base", obj.transform, typeof(Animator)).GetComponent<Animator>());
     }
 
     static MG_Car_Chunk Chunk(string name, Transform parent, float x, Transform cut)
@@ -105,10 +104,10 @@ public static class MG_CarScene
         var end = Parts.Child(name + "End", obj.transform).transform;
         end.localPosition = new Vector3(20, 0, 0);
         var chunk = obj.AddComponent<MG_Car_Chunk>();
-        Parts.Field(chunk, "_transform", obj.transform);
-        Parts.Field(chunk, "_end", end);
-        Parts.Field(chunk, "_deactivePointTransform", cut);
-        Parts.Field(chunk, "_speed", -10f);
+        SceneParts.Set(chunk, "_transform", obj.transform);
+        SceneParts.Set(chunk, "_end", end);
+        SceneParts.Set(chunk, "_deactivePointTransform", cut);
+        SceneParts.Set(chunk, "_speed", -10f);
         return chunk;
     }
 }
@@ -119,20 +118,6 @@ public static class MG_CarScene
 /// </summary>
 static class Parts
 {
-    public static void Field(object target, string name, object value)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
     public static GameObject Child(string name, Transform parent, params Type[] components)
     {
         var go = new GameObject(name, components);

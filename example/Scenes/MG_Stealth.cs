@@ -22,10 +22,10 @@ public static class MG_StealthScene
         cam.orthographicSize = 5;
         game.MyCamera = cam;
         var stealthCam = camObj.AddComponent<MG_Stealth_Cam>();
-        Parts.Field(stealthCam, "_animator", camObj.GetComponent<Animator>());
-        Parts.Field(stealthCam, "_shotSfx", Parts.Audio(camObj, "Shot", 0.5f));
-        Parts.Field(game, "SuccesEvent", "MG_Stealth_Done");
-        Parts.Field(game, "ReachCheckPoint", true);
+        SceneParts.Set(stealthCam, "_animator", camObj.GetComponent<Animator>());
+        SceneParts.Set(stealthCam, "_shotSfx", Parts.Audio(camObj, "Shot", 0.5f));
+        SceneParts.Set(game, "SuccesEvent", "MG_Stealth_Done");
+        SceneParts.Set(game, "ReachCheckPoint", true);
         game.SaveName = "MG_Stealth";
 
         game.Rooms = new[] { Room("Room1", root.transform, 1, -3f, 3f), Room("Room2", root.transform, 3, 0f) };
@@ -33,20 +33,20 @@ public static class MG_StealthScene
         var killObj = Parts.Child("KillCam", root.transform, typeof(Camera), typeof(Animator));
         killObj.SetActive(false);
         var killCam = root.AddComponent<Mg_KillCam>();
-        Parts.Field(killCam, "m_obj", killObj);
-        Parts.Field(killCam, "m_animator", killObj.GetComponent<Animator>());
-        Parts.Field(killCam, "_transform", killObj.transform);
-        Parts.Field(killCam, "_baseCamT", camObj.transform);
-        Parts.Field(killCam, "_baseCam", cam);
-        Parts.Field(killCam, "_cam", killObj.GetComponent<Camera>());
-        Parts.Field(killCam, "_zoomTarget", 2f);
+        SceneParts.Set(killCam, "m_obj", killObj);
+        SceneParts.Set(killCam, "m_animator", killObj.GetComponent<Animator>());
+        SceneParts.Set(killCam, "_transform", killObj.transform);
+        SceneParts.Set(killCam, "_baseCamT", camObj.transform);
+        SceneParts.Set(killCam, "_baseCam", cam);
+        SceneParts.Set(killCam, "_cam", killObj.GetComponent<Camera>());
+        SceneParts.Set(killCam, "_zoomTarget", 2f);
         game.m_killCam = killCam;
 
         var pile = EngineHost.Prefab("Pile").AddComponent<MG_Stealth_Pile>();
         Parts.Text("Pile", pile.transform, "a guard lies here");
-        Parts.Field(pile, "_transform", pile.transform);
-        Parts.Field(pile, "y", -1f);
-        Parts.Field(game, "_pilePrefab", pile);
+        SceneParts.Set(pile, "_transform", pile.transform);
+        SceneParts.Set(pile, "y", -1f);
+        SceneParts.Set(game, "_pilePrefab", pile);
 
         // The page's clip: shown while "Show" is on, which is one second each time.
         var blackPage = Parts.Child("BlackPage", root.transform, typeof(Animator)).GetComponent<Animator>();
@@ -54,36 +54,36 @@ public static class MG_StealthScene
         page.SetActive(false);
         EngineHost.OnAnimation(blackPage, "Show", 0, () => page.SetActive(true));
         EngineHost.OnAnimation(blackPage, "Show", 1.1f, () => page.SetActive(blackPage.GetBool("Show")));
-        Parts.Field(game, "_blackPage", blackPage);
+        SceneParts.Set(game, "_blackPage", blackPage);
 
         var spidyObj = Parts.Child("Spidy", root.transform, typeof(Animator));
         var pivot = Parts.Child("SpidyPivot", spidyObj.transform, typeof(Animator), typeof(BoxCollider2D));
         pivot.tag = "Player";
         pivot.transform.localPosition = new Vector3(0, -4, 0);
         var spidy = spidyObj.AddComponent<MG_Stealth_Spidy>();
-        Parts.Field(spidy, "_transform", spidyObj.transform);
-        Parts.Field(spidy, "_baseAnimator", spidyObj.GetComponent<Animator>());
-        Parts.Field(spidy, "_spidyAnimator", pivot.GetComponent<Animator>());
-        Parts.Field(spidy, "_pivotTransform", pivot.transform);
-        Parts.Field(spidy, "_hideTime", 0.5f);
-        Parts.Field(spidy, "_pickingUpTime", 1f);
-        Parts.Field(spidy, "_goingOutSpeed", 3f);
-        Parts.Field(spidy, "_goingHideSpeed", 3f);
-        Parts.Field(spidy, "_coverY", -4f);
-        Parts.Field(spidy, "_outY", 0f);
+        SceneParts.Set(spidy, "_transform", spidyObj.transform);
+        SceneParts.Set(spidy, "_baseAnimator", spidyObj.GetComponent<Animator>());
+        SceneParts.Set(spidy, "_spidyAnimator", pivot.GetComponent<Animator>());
+        SceneParts.Set(spidy, "_pivotTransform", pivot.transform);
+        SceneParts.Set(spidy, "_hideTime", 0.5f);
+        SceneParts.Set(spidy, "_pickingUpTime", 1f);
+        SceneParts.Set(spidy, "_goingOutSpeed", 3f);
+        SceneParts.Set(spidy, "_goingHideSpeed", 3f);
+        SceneParts.Set(spidy, "_coverY", -4f);
+        SceneParts.Set(spidy, "_outY", 0f);
 
         var gameOver = Parts.Child("GameOver", root.transform);
         Parts.Text("GameOverText", gameOver.transform, "Game over");
         Parts.Button("GoOut", gameOver.transform, game.GoOut);
-        Parts.Field(game, "_gameOverObj", gameOver);
-        Parts.Field(game, "_skipGameObj", Parts.Button("Skip", gameOver.transform, game.OnSkipClick).gameObject);
+        SceneParts.Set(game, "_gameOverObj", gameOver);
+        SceneParts.Set(game, "_skipGameObj", Parts.Button("Skip", gameOver.transform, game.OnSkipClick).gameObject);
     }
 
     static MG_Stealth_Room Room(string name, Transform parent, int firstGuard, params float[] xs)
     {
         var obj = Parts.Child(name, parent);
         var room = obj.AddComponent<MG_Stealth_Room>();
-        Parts.Field(room, "_obj", obj);
+        SceneParts.Set(room, "_obj", obj);
         room.m_enemies = new MG_Stealth_Enemy[xs.Length];
         for (int i = 0; i < xs.Length; i++)
         {
@@ -116,15 +116,15 @@ public static class MG_StealthScene
         guard.OnMainTime = OnMainTime;
         guard.OnBackTime = OnBackTime;
         var animator = body.GetComponent<Animator>();
-        Parts.Field(guard, "m_obj", body);
-        Parts.Field(guard, "m_transform", obj.transform);
-        Parts.Field(guard, "m_animator", animator);
-        Parts.Field(guard, "m_eyeSightAnimator", sightObj.GetComponent<Animator>());
-        Parts.Field(guard, "m_eyeTransform", Parts.Child(name + "Eye", body.transform).transform);
+        SceneParts.Set(guard, "m_obj", body);
+        SceneParts.Set(guard, "m_transform", obj.transform);
+        SceneParts.Set(guard, "m_animator", animator);
+        SceneParts.Set(guard, "m_eyeSightAnimator", sightObj.GetComponent<Animator>());
+        SceneParts.Set(guard, "m_eyeTransform", Parts.Child(name + "Eye", body.transform).transform);
         var head = Parts.Child(name + "Head", body.transform).transform;
         head.localPosition = new Vector3(0, 1, 0);
-        Parts.Field(guard, "m_headTransform", head);
-        Parts.Field(guard, "m_sight", sight);
+        SceneParts.Set(guard, "m_headTransform", head);
+        SceneParts.Set(guard, "m_sight", sight);
         EngineHost.OnAnimation(animator, "LookBack", 0, () =>
         {
             look.text = "looks back";

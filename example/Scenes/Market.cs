@@ -17,12 +17,12 @@ public static class MarketScene
         new GameObject("Main Camera", typeof(Camera)) { tag = "MainCamera" };
         var root = new GameObject("Market");
         var core = root.AddComponent<FastFood.Core>();
-        Parts.Field(core, "m_gameTime", DayTime);
-        Parts.Field(core, "m_timerText", Parts.Text("Timer", root.transform, ""));
-        Parts.Field(core, "m_coinText", Parts.Text("Coins", root.transform, ""));
-        Parts.Field(core, "_itemSfx", Parts.Audio(root, "Item", 0.3f));
-        Parts.Field(core, "_wrongItemSfx", Parts.Audio(root, "WrongItem", 0.3f));
-        Parts.Field(core, "_cashierSfx", Parts.Audio(root, "Cashier", 0.5f));
+        SceneParts.Set(core, "m_gameTime", DayTime);
+        SceneParts.Set(core, "m_timerText", Parts.Text("Timer", root.transform, ""));
+        SceneParts.Set(core, "m_coinText", Parts.Text("Coins", root.transform, ""));
+        SceneParts.Set(core, "_itemSfx", Parts.Audio(root, "Item", 0.3f));
+        SceneParts.Set(core, "_wrongItemSfx", Parts.Audio(root, "WrongItem", 0.3f));
+        SceneParts.Set(core, "_cashierSfx", Parts.Audio(root, "Cashier", 0.5f));
         Parts.Button("Pause", root.transform, core.OnPauseClick);
 
         var itemPrefab = EngineHost.Prefab("Item").AddComponent<Button>();
@@ -37,11 +37,11 @@ public static class MarketScene
 
         var cashierObj = Parts.Child("Cashier", root.transform);
         var cashier = cashierObj.AddComponent<Cashier>();
-        Parts.Field(cashier, "m_balanceText", Parts.Text("Balance", cashierObj.transform, ""));
-        Parts.Field(cashier, "m_doneButton", Parts.Button("Done", cashierObj.transform, cashier.Clear));
-        Parts.Field(cashier, "m_glowObj", Parts.Text("Glow", cashierObj.transform, "order complete").gameObject);
-        Parts.Field(cashier, "_sfx", Parts.Audio(cashierObj, "Count", 0.5f));
-        Parts.Field(core, "m_cashier", cashier);
+        SceneParts.Set(cashier, "m_balanceText", Parts.Text("Balance", cashierObj.transform, ""));
+        SceneParts.Set(cashier, "m_doneButton", Parts.Button("Done", cashierObj.transform, cashier.Clear));
+        SceneParts.Set(cashier, "m_glowObj", Parts.Text("Glow", cashierObj.transform, "order complete").gameObject);
+        SceneParts.Set(cashier, "_sfx", Parts.Audio(cashierObj, "Count", 0.5f));
+        SceneParts.Set(core, "m_cashier", cashier);
 
         var customersObj = Parts.Child("Customers", root.transform);
         var customers = customersObj.AddComponent<Customers>();
@@ -53,20 +53,20 @@ public static class MarketScene
             Voice("ThatsAll", CustomerVoice.Type.EndOfOrder),
             Voice("Bye", CustomerVoice.Type.Leave),
         };
-        Parts.Field(customers, "m_voice", voice);
-        Parts.Field(customers, "m_orderText", Parts.Text("Order", customersObj.transform, ""));
-        Parts.Field(customers, "m_complainObj", Parts.Text("Complain", customersObj.transform, "That is not what I ordered!").gameObject);
+        SceneParts.Set(customers, "m_voice", voice);
+        SceneParts.Set(customers, "m_orderText", Parts.Text("Order", customersObj.transform, ""));
+        SceneParts.Set(customers, "m_complainObj", Parts.Text("Complain", customersObj.transform, "That is not what I ordered!").gameObject);
 
         var pause = Parts.Child("PausePage", root.transform);
         Parts.Button("Resume", pause.transform, core.OnResome);
         Parts.Button("Exit", pause.transform, core.OnExitClick);
-        Parts.Field(core, "m_pausePage", pause);
+        SceneParts.Set(core, "m_pausePage", pause);
 
         var gameOver = Parts.Child("GameOverPage", root.transform);
-        Parts.Field(core, "m_endCoinText", Parts.Text("EndCoins", gameOver.transform, ""));
+        SceneParts.Set(core, "m_endCoinText", Parts.Text("EndCoins", gameOver.transform, ""));
         Parts.Button("Restart", gameOver.transform, core.OnRestart);
         Parts.Button("City", gameOver.transform, core.GoCity);
-        Parts.Field(core, "m_gameOverPage", gameOver);
+        SceneParts.Set(core, "m_gameOverPage", gameOver);
     }
 
     static FastFood.Core.CategoryBase Menu(Transform parent, Button itemPrefab, Category.Type type, params (string name, int price)[] items)
@@ -82,15 +82,15 @@ public static class MarketScene
         }
 
         var menu = Parts.Child(type + "Menu", parent).AddComponent<UI_MenuCategory>();
-        Parts.Field(menu, "m_obj", menu.gameObject);
-        Parts.Field(menu, "m_content", menu.transform);
-        Parts.Field(menu, "m_itemPrefab", itemPrefab);
+        SceneParts.Set(menu, "m_obj", menu.gameObject);
+        SceneParts.Set(menu, "m_content", menu.transform);
+        SceneParts.Set(menu, "m_itemPrefab", itemPrefab);
 
         var tab = Parts.Child(type.ToString(), parent, typeof(Image), typeof(Button));
         var button = tab.AddComponent<UI_MenuButton>();
         tab.GetComponent<Button>().onClick.AddListener(button.OnClick);
-        Parts.Field(button, "m_button", tab.GetComponent<Button>());
-        Parts.Field(button, "m_icon", tab.GetComponent<Image>());
+        SceneParts.Set(button, "m_button", tab.GetComponent<Button>());
+        SceneParts.Set(button, "m_icon", tab.GetComponent<Image>());
         return new FastFood.Core.CategoryBase { Menu = menu, Button = button, Category = category };
     }
 

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using ErfanTools;
 using ObvoTra;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static SceneParts;
 
 /// <summary>
 /// The Menu scene (its rooms, options, credits, store links, offline worker, promotion and ads), the
@@ -239,8 +239,6 @@ public static class MenuScenes
         Set(pool, "coinPrefab", prefab);
     }
 
-    static T Child<T>(GameObject parent) where T : Component => UI<T>(parent, typeof(T).Name);
-
     static GameObject Page(GameObject owner, string name)
     {
         var page = UI<RectTransform>(owner, name).gameObject;
@@ -248,26 +246,10 @@ public static class MenuScenes
         return page;
     }
 
-    static T UI<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return typeof(T) == typeof(RectTransform) ? go.GetComponent<T>() : go.AddComponent<T>();
-    }
-
     static Button Btn(GameObject parent, string name, UnityAction onClick)
     {
         var button = UI<Button>(parent, name);
         button.onClick.AddListener(onClick);
         return button;
-    }
-
-    /// <summary>Sets a serialized field, as the scene file does.</summary>
-    static T Set<T>(object target, string field, T value)
-    {
-        var f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            ?? throw new MissingFieldException(target.GetType().Name, field);
-        f.SetValue(target, value);
-        return value;
     }
 }

@@ -4,6 +4,7 @@ using System.Reflection;
 using ObvoTra;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneParts;
 
 /// <summary>
 /// The first scene: global Core holds the game's persistent objects under its own object (Core keeps that
@@ -116,13 +117,6 @@ public static class StartScene
     static GameObject[] Roots() =>
         EngineHost.LiveObjects().Where(g => g.transform.parent == null && g.scene.name == "Start").ToArray();
 
-    static T Child<T>(GameObject parent) where T : Component
-    {
-        var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
     /// <summary>A page under the owner, hidden until its script shows it.</summary>
     static GameObject Page(GameObject owner)
     {
@@ -130,27 +124,5 @@ public static class StartScene
         page.transform.SetParent(owner.transform, false);
         page.SetActive(false);
         return page;
-    }
-
-    static T UI<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
-    /// <summary>Sets a serialized field, as the scene file does.</summary>
-    static T Set<T>(object target, string field, T value)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return value;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
     }
 }
