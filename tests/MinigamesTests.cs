@@ -5,6 +5,7 @@ using GameEvents;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static SceneParts;
 
 /// <summary>
 /// The car, stealth and cafenet minigames: won over the story from the game's start, lost when opened
@@ -16,7 +17,6 @@ public class MinigamesTests : GameTestBase
 
     static T Get<T>(object o, string field) => (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 
-    static void Set(object o, string field, object value) => o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
 
     /// <summary>Plays from the start to the minigame of that checkpoint, tapping through its two lines.</summary>
     static void OpenFromStory(int checkPoint, string firstSide, string secondSide)

@@ -1,11 +1,11 @@
 using System;
 using System.IO;
-using System.Reflection;
 using GameServer;
 using ObvoTra;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static SceneParts;
 
 /// <summary>The start (issue 4): the Start scene against the server stand-in on a free port.</summary>
 public class StartTests : EngineTestBase
@@ -35,9 +35,6 @@ public class StartTests : EngineTestBase
         Environment.SetEnvironmentVariable(variable, path);
         return path;
     }
-
-    static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
     [Fact]
     public void FirstStart_RegistersLogsInLoadsTheDataAndOpensTheMenu()
