@@ -100,6 +100,9 @@ public static class ClientExample
                 new Purchase { Package = Application.identifier, Pack = "ps_coinpack_1", Token = "example-token" }), r => done("purchaseState " + r["purchaseState"])));
             Call("SetBan(1 day)", done => ObvoTra.UserData.Instance.SetBan("example", "banned by the client example", 1, ok => done(ok.ToString())));
             Call("CheckDeviceBan", done => UserInfo.Instance.CheckDeviceBan((ban, seconds) => done(ban + ", " + seconds + " s left")));
+
+            Player(folder, "B");
+            Call("SetBan(account only)", done => ObvoTra.UserData.Instance.SetBan("example", "banned by the client example", 0, ok => done(ok.ToString())));
             return 0;
         }
         catch (Exception e)

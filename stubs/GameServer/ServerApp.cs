@@ -62,6 +62,9 @@ namespace GameServer
             var builder = WebApplication.CreateBuilder(args ?? new string[0]);
             builder.WebHost.UseUrls(url ?? builder.Configuration["urls"] ?? DefaultUrl);
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
+            // --BannedModels A,B: the phone models auth/checkBanPhone refuses.
+            foreach (var model in (builder.Configuration["BannedModels"] ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+                BanModel(model);
             var app = builder.Build();
             Map(app);
             return app;
