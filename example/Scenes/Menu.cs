@@ -239,13 +239,6 @@ public static class MenuScenes
         Set(pool, "coinPrefab", prefab);
     }
 
-    static GameObject Page(GameObject owner, string name)
-    {
-        var page = UI<RectTransform>(owner, name).gameObject;
-        page.SetActive(false);
-        return page;
-    }
-
     static Button Btn(GameObject parent, string name, UnityAction onClick)
     {
         var button = UI<Button>(parent, name);

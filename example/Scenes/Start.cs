@@ -116,13 +116,4 @@ public static class StartScene
 
     static GameObject[] Roots() =>
         EngineHost.LiveObjects().Where(g => g.transform.parent == null && g.scene.name == "Start").ToArray();
-
-    /// <summary>A page under the owner, hidden until its script shows it.</summary>
-    static GameObject Page(GameObject owner)
-    {
-        var page = new GameObject(owner.name + "Page", typeof(RectTransform));
-        page.transform.SetParent(owner.transform, false);
-        page.SetActive(false);
-        return page;
-    }
 }
