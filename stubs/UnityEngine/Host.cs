@@ -189,14 +189,15 @@ namespace UnityEngine
                 double next = 0;
                 while (true)
                 {
-                    while (unscaledTime >= commandsWaitUntil && lines.TryTake(out var line))
+                    // A frame first, and none of the commands while a scene waits to load: a loaded scene has had its Start.
+                    Step();
+                    output.Flush();
+                    if (quitRequested) return 0;
+                    while (unscaledTime >= commandsWaitUntil && sceneOps.Count == 0 && lines.TryTake(out var line))
                     {
                         if (line == null || !Execute(line, output)) return 0;
                         output.Flush();
                     }
-                    Step();
-                    output.Flush();
-                    if (quitRequested) return 0;
                     next += FrameTime;
                     var sleep = next - clock.Elapsed.TotalSeconds;
                     if (sleep > 0) Thread.Sleep(TimeSpan.FromSeconds(sleep));
