@@ -101,6 +101,31 @@ public class CoinsTests : GameTestBase
     }
 
     [Fact]
+    public void CurrencyShop_AGemPricedPackIsPaidFromTheGems_WithTooFewNothingChanges()
+    {
+        StartGame();
+        Do("click Store");
+        Assert.True(Until(() => Show().Contains("PackValue0: 500 Coin")));
+        ObvoTra.Shop.Instance.CoinPacks = new[] { new ZalteMex.CurrencyPack { Name = "Gem coins", Value = 2500, ValueType = ZalteMex.CurrencyPack.CurrencyType.Coin, Price = 40, PriceType = ZalteMex.CurrencyPack.CurrencyType.Gem, MarketPack = "gem_coins" } };
+        EngineHost.Run(() => CoinSystem.Instance.AddGem(30));
+        Do("click CoinTab");
+        Assert.Contains("PackPrice0: 40 Gem", Show());
+        Do("click Buy0");
+        EngineHost.Step(10);
+        Assert.Equal(30, CoinSystem.Instance.Gem);
+        Assert.Equal(0, CoinSystem.Instance.Coin);
+        Assert.Equal("Gem", CurrencyShop.Instance.TabText.text);
+
+        EngineHost.Run(() => CoinSystem.Instance.AddGem(20));
+        Do("click CoinTab");
+        Do("click Buy0");
+        Assert.True(Until(() => CoinSystem.Instance.Coin == 2500));
+        Assert.Equal(10, CoinSystem.Instance.Gem);
+        Assert.False(MessageBox.Instance.MyGameObject.activeSelf);
+        Assert.True(Until(() => ServerTransactions().Any(t => t.Source == "Shop-gem_coins" && t.Amount == 2500)));
+    }
+
+    [Fact]
     public void TestCafe_LogsTheValidation_FalseUnlessTheTokenIsPaid()
     {
         StartGame();

@@ -5,7 +5,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The currency shop page: the server's coin and gem packs, one tab each, and both on the special
-/// offer tab. Packs are bought in the store and credited once the validation server says paid.
+/// offer tab. Cash packs are bought in the store and credited once the validation server says paid;
+/// coin and gem packs are paid from the balance.
 /// </summary>
 public class CurrencyShop : MonoBehaviour
 {
@@ -80,6 +81,16 @@ public class CurrencyShop : MonoBehaviour
     public void OnBuyClick(int index)
     {
         CurrencyPack pack = _packs[index];
+        if (pack.PriceType == CurrencyPack.CurrencyType.Coin)
+        {
+            CoinSystem.Instance.UseCoin(pack.Price, true, ok => { if (ok) grant(pack); });
+            return;
+        }
+        if (pack.PriceType == CurrencyPack.CurrencyType.Gem)
+        {
+            CoinSystem.Instance.UseGem(pack.Price, true, ok => { if (ok) grant(pack); });
+            return;
+        }
         InAppPurchases.Instance.Buy(pack.MarketPack, (state, paid, token) =>
         {
             if (!paid)
@@ -98,12 +109,20 @@ public class CurrencyShop : MonoBehaviour
                     return;
                 }
                 EventCollector.Instance.SpendCash(pack.Name, "CurrencyShop", pack.Price, pack.MarketPack);
-                ObvoTra.TransactionHelper.Instance.AddTransaction_Phone(pack.Value, pack.ValueType.ToString(), "Shop-" + pack.MarketPack, r => { });
-                if (pack.ValueType == CurrencyPack.CurrencyType.Gem)
-                    CoinSystem.Instance.AddGem(pack.Value);
-                else
-                    CoinSystem.Instance.AddCoin(pack.Value);
+                grant(pack);
             });
         });
+    }
+
+    /// <summary>
+    /// Grants a bought pack's Value of its ValueType, with its transaction.
+    /// </summary>
+    void grant(CurrencyPack pack)
+    {
+        ObvoTra.TransactionHelper.Instance.AddTransaction_Phone(pack.Value, pack.ValueType.ToString(), "Shop-" + pack.MarketPack, r => { });
+        if (pack.ValueType == CurrencyPack.CurrencyType.Gem)
+            CoinSystem.Instance.AddGem(pack.Value);
+        else
+            CoinSystem.Instance.AddCoin(pack.Value);
     }
 }
