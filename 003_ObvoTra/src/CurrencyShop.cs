@@ -81,14 +81,13 @@ public class CurrencyShop : MonoBehaviour
     public void OnBuyClick(int index)
     {
         CurrencyPack pack = _packs[index];
-        if (pack.PriceType == CurrencyPack.CurrencyType.Coin)
+        if (pack.PriceType != CurrencyPack.CurrencyType.Cash)
         {
-            CoinSystem.Instance.UseCoin(pack.Price, true, ok => { if (ok) grant(pack); });
-            return;
-        }
-        if (pack.PriceType == CurrencyPack.CurrencyType.Gem)
-        {
-            CoinSystem.Instance.UseGem(pack.Price, true, ok => { if (ok) grant(pack); });
+            System.Action<bool> paid = ok => { if (ok) grant(pack); };
+            if (pack.PriceType == CurrencyPack.CurrencyType.Coin)
+                CoinSystem.Instance.UseCoin(pack.Price, true, paid);
+            else
+                CoinSystem.Instance.UseGem(pack.Price, true, paid);
             return;
         }
         InAppPurchases.Instance.Buy(pack.MarketPack, (state, paid, token) =>
