@@ -112,8 +112,8 @@ public class CoinVisualizer_Coin : MonoBehaviour
         {
             angle2 += 360;
         }
-        aa.x = Mathf.Cos(angle2);
-        aa.y = Mathf.Sin(angle2);
+        aa.x = Mathf.Cos(angle2 * Mathf.Deg2Rad);
+        aa.y = Mathf.Sin(angle2 * Mathf.Deg2Rad);
 
         return aa;
     }

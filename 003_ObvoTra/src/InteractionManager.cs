@@ -12,8 +12,8 @@ public class InteractionManager : MonoBehaviour
     }
     private void OnTriggerEnter2D(Collider2D other)
     {
-        // Overwritten on every trigger enter, so the most recent collider wins, and null when it
-        // has no IInteractable.
+        // Overwritten on every trigger enter, so the most recent collider wins, and null (with the
+        // button hidden) when it has no IInteractable.
         currentInteractable = other.GetComponent<IInteractable>();
         if (currentInteractable != null)
         {
@@ -24,6 +24,10 @@ public class InteractionManager : MonoBehaviour
                 // it without the button shown.
                 interactButton.gameObject.SetActive(true);
             }
+        }
+        else
+        {
+            interactButton.gameObject.SetActive(false);
         }
     }
 

@@ -135,8 +135,11 @@ public class MG_Car_Spidy : MonoBehaviour
         _transform.position = Vector3.Lerp(_transform.position, _poses[currentPos].position, Time.deltaTime * 6);
         _transform.rotation = Quaternion.Lerp(_transform.rotation, _poses[currentPos].rotation, Time.deltaTime * 6);
 
-        // The arrow keys repeat the logic of OnRightClick and OnLeftClick but skip their dead
-        // check.
+        // The arrow keys repeat the logic of OnRightClick and OnLeftClick, with their dead check.
+        if (IsDead || isKilling)
+        {
+            return;
+        }
         if (Input.GetKeyDown(KeyCode.RightArrow))
         {
             var lastPose = currentPos;

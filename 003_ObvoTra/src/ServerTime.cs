@@ -42,7 +42,7 @@ public class ServerTime : MonoBehaviour
     private IEnumerator _FetchUctTime(Action<DateTime> onDone, Action<string> onError)
     {
         DateTime dtDateTime = DateTime.MinValue;
-        WWW www = new WWW(TimeServiceURL);
+        using WWW www = new WWW(TimeServiceURL);
 
         yield return www;
 
@@ -68,10 +68,10 @@ public class ServerTime : MonoBehaviour
         {
             FunctionName = "getUTC",
         }, result => {
-            object o;
-            ((PlayFab.Json.JsonObject)result.FunctionResult).TryGetValue("messageValue", out o);
+            object o = null;
+            (result.FunctionResult as PlayFab.Json.JsonObject)?.TryGetValue("messageValue", out o);
             double milliSecondsUnix = 0;
-            if (double.TryParse(o.ToString(),out milliSecondsUnix))
+            if (double.TryParse(o?.ToString(),out milliSecondsUnix))
             {
                 // Set epoc as unix epoc.
                 dtDateTime = new DateTime(1970, 1, 1);

@@ -19,7 +19,7 @@ namespace ObvoTra
         }
         public static async Task<T> Get<T>(string endpoint, params HeaderRequest[] headers)
         {
-            var getRequest = CreateRequest(endpoint);
+            using var getRequest = CreateRequest(endpoint);
             for (int i = 0; i < headers.Length; i++)
             {
                 getRequest.SetRequestHeader(headers[i].Key, headers[i].Value);
@@ -36,7 +36,7 @@ namespace ObvoTra
         {
             // Headers are applied after CreateRequest, so a Content-Type passed in would replace
             // the default.
-            var postRequest = CreateRequest(endpoint, RequestType.POST, payload);
+            using var postRequest = CreateRequest(endpoint, RequestType.POST, payload);
             for (int i = 0; i < headers.Length; i++)
             {
                 postRequest.SetRequestHeader(headers[i].Key, headers[i].Value);
