@@ -96,7 +96,12 @@ public class LaundryTests : EngineTestBase
     [Fact]
     public void Tutorial_FixedItemsInOrder_ThenTheFlagIsSet()
     {
-        Open("Delivery", false);
+        PlayerPrefs.SetInt("Delivery", 0);
+        EngineHost.LoadScene("Delivery");
+        // The first order pays 50, more than the second ever can.
+        var first = ((Items)typeof(Order).GetField("tutItems", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<Order>())).itemProperties[0];
+        first.minCoinAmount = first.maxCoinAmount = 10;
+        EngineHost.Step();
         var item = Object.FindObjectOfType<GameItem>();
         Assert.Contains("Tutorial: Walk right to the order counter", Show());
         GoTo(4);
@@ -111,6 +116,8 @@ public class LaundryTests : EngineTestBase
         Interact();
         Assert.Contains("Tutorial: Take the next order", Show());
         Assert.Equal(ItemType.type3, item.Type);
+        Assert.Equal("50", Coins);
+        Assert.InRange(item.CoinAmount, 10, 19);
         GoTo(12);
         Interact();
         Assert.Equal(1, PlayerPrefs.GetInt("Delivery"));

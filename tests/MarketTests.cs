@@ -109,12 +109,15 @@ public class MarketTests : GameTestBase
         var timer = TextOf("Timer");
         EngineHost.RunSeconds(2);
         Assert.Equal(timer, TextOf("Timer"));
+        // The exit question stays open while the day runs out; a yes then pays nothing more.
+        Do("click Exit");
         Do("click Resume");
 
         EngineHost.RunSeconds(MarketScene.DayTime);
         Assert.Equal(total.ToString(), TextOf("EndCoins"));
         Assert.True(Until(() => GamePlayPay().Length == 1 && ObvoTra.UserData.Instance.Coin.Get() == coinsBefore + total));
         Assert.Equal(total, GamePlayPay()[0].Amount);
+        Do("click Yes");
 
         Do("click Pause");
         Do("click Exit");

@@ -119,6 +119,13 @@ public class MinigamesTests : GameTestBase
         Do("click Ok");
         Assert.Equal(1, Time.timeScale);
         Assert.Null(GameObject.Find("Tutorial"));
+
+        // Ok before the freeze: time goes on.
+        EngineHost.LoadScene("MG_Car");
+        EngineHost.RunSeconds(0.5f);
+        Do("click Ok");
+        EngineHost.RunSeconds(1);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
@@ -160,6 +167,31 @@ public class MinigamesTests : GameTestBase
             }
         }
         AssertWonOverTheStory("MG_Stealth_Done", 2);
+    }
+
+    [Fact]
+    public void Stealth_AnotherGuardChosenMidMoveOrMidGrab_IsIgnored()
+    {
+        OpenAlonePastTutorial("MG_Stealth");
+        var guards = MG_Stealth.Instance.GetCurrentRoom().m_enemies;
+        var pivot = GameObject.Find("SpidyPivot").transform;
+        Assert.True(EngineHost.RunUntil(() => TextOf("Guard2Look") == "looks back"));
+        Assert.True(EngineHost.RunUntil(() => TextOf("Guard2Look") == "looks ahead"));
+        Do("click Guard2");
+        Do("click Guard2");
+        Do("click Guard1");
+        Assert.False(EngineHost.RunUntil(() => guards[0].Transform.parent == pivot, 1.5f));
+        Assert.Equal(guards[1].Transform.position.x, MG_Stealth_Spidy.Instance.transform.position.x);
+        Do("click Guard1");
+
+        Assert.True(EngineHost.RunUntil(() => TextOf("Guard2Look") == "looks back"));
+        Assert.True(EngineHost.RunUntil(() => TextOf("Guard2Look") == "looks ahead"));
+        Do("click Guard2");
+        Assert.True(EngineHost.RunUntil(() => guards[1].Transform.parent == pivot));
+        Do("key LeftArrow");
+        Assert.True(EngineHost.RunUntil(() => guards[1].IsDone()));
+        Assert.False(guards[0].IsDone());
+        Assert.NotNull(GameObject.Find("Guard1Enemy"));
     }
 
     [Fact]

@@ -172,6 +172,7 @@ public class SdkTests : EngineTestBase
         ObvoTra.Core.Instance.base_Url = "http://127.0.0.1:1/";
         Assert.Equal((false, 0), Call<(bool, int)>(d => Data.Instance.UseCoin(10, false, (ok, b) => d((ok, b)))));
         Assert.Equal(50, Data.Instance.Coin.Get());
+        Assert.True(Call<bool>(d => Shop.Instance.Load(() => d(true))));
         Assert.False(Call<bool>(d => SocialRel.Instance.AddFriend("x", () => d(true), () => d(false))));
         Assert.DoesNotContain("[Retry]", Show());
         Assert.Equal(0, Call<int>(d => Data.Instance.GetValue("level", (ok, id, v, text) => d(ok ? 1 : 0))));

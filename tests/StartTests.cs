@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Text;
 using GameServer;
 using ObvoTra;
 using UnityEngine;
@@ -126,9 +128,38 @@ public class StartTests : EngineTestBase
         Assert.True(EngineHost.RunUntil(() => stored != null));
         Assert.Equal("3", stored);
 
+        // Set again while its save is on the way: the newer value follows.
+        Session.Instance.PlayCount = 4;
+        UserPrefs.Instance.Save();
+        Session.Instance.PlayCount = 5;
+        EngineHost.RunSeconds(2 * UserPrefs.Instance.SyncingTime + 0.1f);
+        stored = null;
+        ObvoTra.UserData.Instance.GetValue("EPrefs_PlayCount", (ok, id, value, text) => stored = text);
+        Assert.True(EngineHost.RunUntil(() => stored != null));
+        Assert.Equal("5", stored);
+
         NewRun();
         Assert.True(Start());
-        Assert.Equal(3, Session.Instance.PlayCount);
+        Assert.Equal(5, Session.Instance.PlayCount);
+    }
+
+    [Fact]
+    public void FetchedServerUrl_IsTheFirstLineOfTheConfigText()
+    {
+        var configUrl = FreeUrl();
+        using var config = new HttpListener();
+        config.Prefixes.Add(configUrl);
+        config.Start();
+        config.GetContextAsync().ContinueWith(t =>
+        {
+            t.Result.Response.OutputStream.Write(Encoding.UTF8.GetBytes(ServerUrl + "\n"));
+            t.Result.Response.Close();
+        });
+        EngineHost.LoadScene("Start");
+        Set(Session.Instance, "fetchNewUrl", true);
+        Set(Session.Instance, "url", configUrl);
+        Assert.True(EngineHost.RunUntil(() => Session.Instance.IsConnected, 20));
+        Assert.Equal(ServerUrl, ObvoTra.Core.Instance.base_Url);
     }
 
     [Fact]

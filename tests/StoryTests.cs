@@ -113,6 +113,14 @@ public class StoryTests : GameTestBase
         Assert.Null(Object.FindObjectOfType<MG_Car>());
         Assert.Null(GameObject.Find("LineRight"));
         Assert.False(ended);
+
+        // The killed minigame's callback does not end the next scene shown without one.
+        AdditiveSystem.Instance.Show("MG_Stealth", "");
+        Assert.True(Until(() => Object.FindObjectOfType<MG_Stealth>() != null));
+        AdditiveSystem.Instance.Hide(AdditiveSystem.Instance.CurrentObject);
+        Assert.True(Until(() => !AdditiveSystem.Instance.IsShowing));
+        EngineHost.RunSeconds(2);
+        Assert.Null(GameObject.Find("LineRight"));
     }
 
     [Fact]
@@ -121,6 +129,9 @@ public class StoryTests : GameTestBase
         var vision = new GameObject().AddComponent<ConversationVision>();
         Assert.Equal(new[] { "aaaa bbbb", "cccc" }, vision.GetLines("aaaa bbbb cccc", 10));
         Assert.Equal(new[] { "aaaa bbbb" }, vision.GetLines("aaaa bbbb", 10));
+        // A word longer than the line keeps a line of its own.
+        Assert.Equal(new[] { "aaaaaaaaaaaa", "bb" }, vision.GetLines("aaaaaaaaaaaa bb", 10));
+        Assert.Equal(new[] { "aaaa", new string('b', 20), "c" }, vision.GetLines("aaaa " + new string('b', 20) + " c", 10));
     }
 
     [Fact]

@@ -165,7 +165,7 @@ public class MG_Stealth_Spidy : MonoBehaviour
     private int _clickIndex = -1;
     /// <summary>
     /// While a press is held, further presses are ignored until release. A release always clears
-    /// the press, whichever guard sent it.
+    /// the press, whichever guard sent it. Another guard is chosen only when Go can move there.
     /// </summary>
     public void OnClick(int index, bool active)
     {
@@ -174,7 +174,7 @@ public class MG_Stealth_Spidy : MonoBehaviour
         if (active)
         {
             _clickIndex = index;
-            if (r != _clickIndex)
+            if (r != _clickIndex && !isMoving && !isPickingUp)
                 SetRandom(index);
         }
         else
@@ -220,8 +220,9 @@ public class MG_Stealth_Spidy : MonoBehaviour
             _pivotTransform.localPosition = pos;
         }
         // Arrow keys cycle r with wraparound. With 3 guards, right from index 2 goes to 0 and left
-        // from 0 goes to 2.
-        if (Input.GetKeyDown(KeyCode.RightArrow))
+        // from 0 goes to 2. Like Go, they wait for a move or a pickup to finish, so r stays the
+        // guard that the player is under or carries.
+        if (Input.GetKeyDown(KeyCode.RightArrow) && !isMoving && !isPickingUp)
         {
             r++;
             if (r > Randoms.Length - 1)
@@ -230,7 +231,7 @@ public class MG_Stealth_Spidy : MonoBehaviour
             }
             Go(Randoms[r].Transform.position.x);
         }
-        if (Input.GetKeyDown(KeyCode.LeftArrow))
+        if (Input.GetKeyDown(KeyCode.LeftArrow) && !isMoving && !isPickingUp)
         {
             r--;
             if (r < 0)

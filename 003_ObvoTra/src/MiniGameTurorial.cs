@@ -20,7 +20,8 @@ public class MiniGameTurorial : MonoBehaviour
     public void Ok()
     {
         _obj.SetActive(false);
-        // Ok closes the tutorial and sets time back to normal.
+        // Ok closes the tutorial, drops a freeze still pending and sets time back to normal.
+        CancelInvoke(nameof(freezeTime));
         Time.timeScale = 1;
     }
 }

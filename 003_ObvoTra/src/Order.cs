@@ -34,6 +34,7 @@ public class Order : MonoBehaviour, IInteractable
     {
         if (SceneManager.GetActiveScene().name == TutManager.instance.sceneName && PlayerPrefs.GetInt(TutManager.instance.sceneName, 0) == 0)
         {
+            ResetItemCoinAmount();
             SetupTutItem(currentTutItemIndex);
             return;
         }

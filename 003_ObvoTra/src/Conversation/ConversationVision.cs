@@ -42,7 +42,7 @@ namespace Conversation
 
         /// <summary>
         /// Breaks text into lines of about lineLength characters, cutting at the last space seen.
-        /// If no space has been seen yet, bestSpace stays -1 and Substring gets a negative length.
+        /// A line with no space in it yet runs on to the next space, so a longer word stays whole.
         /// With lineLength 10, "aaaa bbbb cccc" gives "aaaa bbbb" and "cccc".
         /// </summary>
         public string[] GetLines(string english, int lineLength)
@@ -58,7 +58,7 @@ namespace Conversation
                 if (markupText[index] == ' ' || markupText[index] == ' ')
                     bestSpace = index;
 
-                if (pos >= lineLength)
+                if (pos >= lineLength && bestSpace >= startIndex)
                 {
                     Parts.Add(markupText.Substring(startIndex, bestSpace - startIndex));
                     // After a break the count restarts at zero, so the next line measures from

@@ -208,7 +208,8 @@ namespace FastFood
             }
             MessageBox.Instance.AskMeessage("ﯼﺮﺑ ﯼﺍﻮﺧ ﯽﻣ", "", (r) =>
             {
-                if (r)
+                // The day may have ended while the question was open; it is paid only once.
+                if (r && !isOver)
                 {
                     Time.timeScale = 1;
                     isOver = true;

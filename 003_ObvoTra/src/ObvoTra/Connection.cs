@@ -104,9 +104,13 @@ namespace ObvoTra
 
             while (!asyncOp.isDone)
             {
-                // Leaving play mode returns early without invoking either callback or disposing
-                // the request.
-                if (!Application.isPlaying) return;
+                // Leaving play mode disposes the request and returns early without invoking either
+                // callback.
+                if (!Application.isPlaying)
+                {
+                    webRequest.Dispose();
+                    return;
+                }
 
                 // Polls about once per 60 fps frame (16 ms) instead of yielding inside a
                 // coroutine.
@@ -129,7 +133,8 @@ namespace ObvoTra
 
         public void Post()
         {
-            Post(_path, _request, _onDone, null, _withToken, _withDementor);
+            // A stored call has no onError of its own; a failure reaches onDone with success false.
+            Post(_path, _request, _onDone, error => _onDone?.Invoke(false, default(D), error), _withToken, _withDementor);
         }
         /// <summary>
         /// Returns immediately; onDone or onError is invoked later on the main thread from the

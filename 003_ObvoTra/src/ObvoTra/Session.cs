@@ -153,8 +153,8 @@ namespace ObvoTra
             if (string.IsNullOrEmpty(www.error))
             {
                 var rd = new StringReader(www.text);
-                // The whole response text is used as the base URL, including any trailing newline.
-                Core.Instance.Connect(www.text);
+                // The first line of the response text is the base URL.
+                Core.Instance.Connect(rd.ReadLine());
             }
             else
             {

@@ -6,7 +6,8 @@ using UnityEngine;
 namespace ObvoTra
 {
     /// <summary>
-    /// Loads the gem and coin pack lists in parallel and signals once both have arrived.
+    /// Loads the gem and coin pack lists in parallel and signals once both have arrived, or once
+    /// when a request fails.
     /// </summary>
     public class Shop : MonoBehaviour
     {
@@ -31,6 +32,9 @@ namespace ObvoTra
         public void Load(Action onEnd)
         {
             _loadEnd = onEnd;
+            // The lists of an earlier load are dropped, so only this load's answers complete it.
+            CoinPacks = null;
+            GemPacks = null;
 
             Connections = new List<IConnection>();
             // The body is a one-space string serialised as JSON; both requests need token and
@@ -70,11 +74,16 @@ namespace ObvoTra
 
         private void OnCoinPackResult(bool success, ZalteMex.CurrencyPack[] result, string message)
         {
-            // Failures are ignored here, so _loadEnd never fires if either request fails.
             if (success)
             {
                 CoinPacks = result;
                 checkEnd();
+            }
+            else
+            {
+                // A failure ends the load once, without this list.
+                _loadEnd?.Invoke();
+                _loadEnd = null;
             }
         }
 
@@ -85,7 +94,14 @@ namespace ObvoTra
                 GemPacks = result;
                 checkEnd();
             }
+            else
+            {
+                // A failure ends the load once, without this list.
+                _loadEnd?.Invoke();
+                _loadEnd = null;
+            }
         }
+
 
         /// <summary>
         /// Finishes only when both lists are set and each has at least one pack. An empty list from
@@ -104,8 +120,6 @@ namespace ObvoTra
             if (CoinPacks.Length > 0 && GemPacks.Length > 0 )
             {
                 IsSynced.Set(true);
-                // A later Load call that finishes again invokes its own callback once more, since
-                // earlier arrays stay set.
                 _loadEnd?.Invoke();
             }
         }

@@ -215,7 +215,7 @@ namespace ObvoTra
 
 	/// <summary>
 	/// State flow: a local Change sets Changed, Save moves it to Saving, and a server
-	/// acknowledgment returns it to Idle. Load sets Idle directly.
+	/// acknowledgment returns a Saving entry to Idle. Load sets Idle directly.
 	/// </summary>
 	public class UserPrefsData
 	{
@@ -254,7 +254,9 @@ namespace ObvoTra
 
 		public void Saved()
 		{
-			CurrentState = State.Idle;
+			// A value changed again while it was being saved stays Changed for the next sync.
+			if (CurrentState == State.Saving)
+				CurrentState = State.Idle;
 		}
 
 		/// <summary>

@@ -70,6 +70,7 @@ namespace StoryAdditive
                     Destroy(CurrentObject.MyGameObject);
                 }
                 IsShowing = false;
+                _onEnd = null;
             }
         }
     }
