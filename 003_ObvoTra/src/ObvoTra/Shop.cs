@@ -102,7 +102,6 @@ namespace ObvoTra
             }
         }
 
-
         /// <summary>
         /// Finishes only when both lists are set and each has at least one pack. An empty list from
         /// the server leaves loading pending.
